@@ -1,8 +1,20 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Carries no fields or behaviour.
+/// Shows a health fraction as the fill of its bar; hidden until Show.
 /// </summary>
 public class HealthUI : MonoBehaviour
 {
+    public Image healthBar;
+
+    public void UpdateHealth(float healthPercentage)
+    {
+        healthBar.fillAmount = healthPercentage;
+    }
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
 }

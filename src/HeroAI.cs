@@ -158,7 +158,7 @@ public class HeroAI : AI {
                         state_MOVING();
                         break;                                        
                     case AI_STATE.Attack:
-                        state_ATTACK();
+                        attack.AttackUpdate();
                         break;
                 }          
 

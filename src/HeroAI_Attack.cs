@@ -100,6 +100,7 @@ public class HeroAI_Attack : AI {
                 
                 // Airborne attacks jump toward the navmesh point, not the part.
                 this.currAttackPos = destination;
+                _agent.destination = destination;
                 return true;
             }
         }
@@ -226,9 +227,27 @@ public class HeroAI_Attack : AI {
     }
 
     private void diveAttack() {
+        if (!hasAttack) {
+            if (!isJumping_Attack) {
+                // Walks toward the part and jumps onto it once within distToJump.
+                if (_agent.remainingDistance < distToJump) {
+                    AI.heroAi.tryHeroJump(currAttackPos);
+                }
+            } else if (_hero.rb.velocity.y < 0.0f) {
+                // Past the top of the arc the hero dives straight down onto the part.
+                _hero.Dive();
+                hasAttack = true;
+            }
+        } else {
+            if (_hero.currentState == Hero.E_State.Grounded) {
+                if (_hero.IsOnSomethingNoBoss(AI.heroAi.distToGround)) {
+                    AI.heroAi.tryReset();
+                }
+            }
+        }
     }
 
-    private void AttackUpdate() {
+    public void AttackUpdate() {
         if (!aq) {
             bool result = isNewPointFound();
             if (result) {

@@ -51,7 +51,7 @@ public class Hero_Dive : Ability
         hero.currentState = Hero.E_State.Falling;
     }
 
-    private void BreakPlatforms(Hero hero)
+    public void BreakPlatforms(Hero hero)
     {
         if (hero.collidedObject == null)
         {

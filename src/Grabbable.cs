@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// On the hero: a grab holds it at the holder until it is released with a throw.
+/// </summary>
+public class Grabbable : MonoBehaviour
+{
+    private Hero hero;
+    private Transform holder;
+
+    void Awake()
+    {
+        hero = GetComponent<Hero>();
+    }
+
+    void LateUpdate()
+    {
+        if (holder != null)
+        {
+            transform.position = holder.position;
+        }
+    }
+
+    public void GetGrabbed(Transform holder)
+    {
+        this.holder = holder;
+        // Kinematic, so neither gravity nor contacts move the hero away from the holder.
+        hero.rb.velocity = Vector3.zero;
+        hero.rb.isKinematic = true;
+        hero.currentState = Hero.E_State.Grabbed;
+        hero.heroAnimatorController.PlayGrab();
+    }
+
+    /// <summary>
+    /// Only a held hero is let go; the throw velocity becomes its fall.
+    /// </summary>
+    public void Release(Vector3 throwVelocity)
+    {
+        if (holder == null)
+        {
+            return;
+        }
+        holder = null;
+        hero.rb.isKinematic = false;
+        hero.currentState = Hero.E_State.Falling;
+        hero.rb.velocity = throwVelocity;
+    }
+}

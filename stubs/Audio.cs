@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine's audio (AudioClip, AudioSource): nothing sounds, a source prints what it would play.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }
+        public float length { get; private set; }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        bool playing;
+        float started;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public float spatialBlend { get; set; }
+        public bool loop { get; set; }
+        public bool playOnAwake { get; set; } = true;
+
+        // Playing lasts the clip's length at this pitch, or until Stop when looping.
+        public bool isPlaying { get { return playing && clip != null && (loop || (Time.time - started) * Mathf.Abs(pitch) < clip.length); } }
+
+        public void Play()
+        {
+            if (clip == null || !CanPlay()) return;
+            playing = true;
+            started = Time.time;
+            Print(clip, volume);
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip != null && CanPlay()) Print(clip, volume * volumeScale);
+        }
+
+        public void Stop() { playing = false; }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
+        {
+            Loop.Print(FormattableString.Invariant($"audio: one shot plays {clip.name} at {position} pitch 1 volume {volume}"));
+        }
+
+        bool CanPlay()
+        {
+            if (enabled && gameObject.activeInHierarchy) return true;
+            Debug.LogWarning("Can not play a disabled audio source");
+            return false;
+        }
+
+        void Print(AudioClip c, float v)
+        {
+            Loop.Print(FormattableString.Invariant($"audio: {gameObject.name} plays {c.name} at {transform.position} pitch {pitch} volume {v}"));
+        }
+    }
+}

@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine's navigation (Unity 5.4: NavMeshAgent & co. in UnityEngine): agents walk straight in XZ, no navmesh is baked.
+namespace UnityEngine
+{
+    public sealed class NavMeshAgent : Behaviour
+    {
+        const float Arrived = 0.01f;
+
+        Vector3 dest, vel, sim;
+        bool pathSet, followTransform = true;
+        int velocityFrame = -1;
+        OffMeshLinkData link;
+
+        public float speed = 3.5f, acceleration = 8f, angularSpeed = 120f, stoppingDistance, radius = 0.5f, height = 2f;
+        public bool autoTraverseOffMeshLink = true, updateRotation = true, autoRepath = true;
+
+        public Vector3 destination { get { return pathSet ? dest : nextPosition; } set { SetDestination(value); } }
+        public bool SetDestination(Vector3 target) { dest = target; pathSet = true; return true; }
+        public bool hasPath { get { return pathSet; } }
+        // Paths are found at once here, never pending; the path is one straight leg to the destination.
+        public bool pathPending { get { return false; } }
+        public Vector3 steeringTarget { get { return destination; } }
+        public Vector3 pathEndPosition { get { return destination; } }
+        public void ResetPath() { pathSet = false; vel = Vector3.zero; }
+
+        // The simulated position: the transform while updatePosition is on, else the agent's own.
+        public Vector3 nextPosition { get { return followTransform ? transform.position : sim; } set { sim = value; } }
+        public bool updatePosition
+        {
+            get { return followTransform; }
+            set { if (followTransform && !value) sim = transform.position; followTransform = value; }
+        }
+
+        // A velocity set by a script drives this frame's step instead of the speed.
+        public Vector3 velocity { get { return vel; } set { vel = value; velocityFrame = Time.frameCount; } }
+
+        public float remainingDistance { get { float d = FlatDistance(nextPosition, dest); return pathSet && d > Mathf.Max(stoppingDistance, Arrived) ? d : 0f; } }
+
+        public NavMeshPath path { get { return new NavMeshPath { corners = pathSet ? new[] { nextPosition, dest } : new Vector3[0] }; } }
+
+        public bool isOnOffMeshLink { get; private set; }
+        public OffMeshLinkData currentOffMeshLinkData { get { return isOnOffMeshLink ? link : new OffMeshLinkData(); } }
+
+        public void CompleteOffMeshLink()
+        {
+            if (!isOnOffMeshLink) return;
+            PlaceXZ(link.endPos);
+            isOnOffMeshLink = false;
+            link = new OffMeshLinkData();
+        }
+
+        public bool Warp(Vector3 newPosition) { sim = newPosition; transform.position = newPosition; return true; }
+
+        void PlaceXZ(Vector3 p)
+        {
+            if (followTransform) transform.position = new Vector3(p.x, transform.position.y, p.z);
+            else sim = new Vector3(p.x, sim.y, p.z);
+        }
+
+        static float FlatDistance(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, 0f, a.z - b.z).magnitude; }
+
+        // Called by the frame loop once per frame, at the nav-agents stage.
+        internal static void StepAll()
+        {
+            foreach (NavMeshAgent agent in FindObjectsOfType<NavMeshAgent>())
+                if (agent.enabled && agent.gameObject.activeInHierarchy) agent.Step();
+        }
+
+        void Step()
+        {
+            bool scripted = velocityFrame == Time.frameCount;
+            Vector3 pos = nextPosition;
+            if (!pathSet || isOnOffMeshLink || remainingDistance <= 0f || EnterLink(pos)) { vel = Vector3.zero; return; }
+
+            Vector3 flat = scripted ? new Vector3(vel.x, 0f, vel.z) : new Vector3(dest.x - pos.x, 0f, dest.z - pos.z);
+            Vector3 v = flat.normalized * (scripted ? vel.magnitude : speed);
+            float step = v.magnitude * Time.deltaTime, dist = FlatDistance(pos, dest);
+            Vector3 next = step >= dist ? new Vector3(dest.x, pos.y, dest.z) : pos + v * Time.deltaTime;
+            PlaceXZ(next);
+            if (updateRotation && followTransform && v.sqrMagnitude > 0f) transform.rotation = Quaternion.LookRotation(v);
+            vel = FlatDistance(next, dest) > Mathf.Max(stoppingDistance, Arrived) ? v : Vector3.zero;
+        }
+
+        // An activated link whose start is within radius, when the destination lies nearer its end.
+        bool EnterLink(Vector3 pos)
+        {
+            foreach (OffMeshLink l in FindObjectsOfType<OffMeshLink>())
+            {
+                if (!l.activated || !l.enabled || !l.gameObject.activeInHierarchy || l.startTransform == null || l.endTransform == null) continue;
+                Vector3 start = l.startTransform.position, end = l.endTransform.position;
+                if (FlatDistance(pos, start) > radius || FlatDistance(dest, end) >= FlatDistance(dest, start)) continue;
+                link = new OffMeshLinkData { startPos = start, endPos = end, offMeshLink = l, valid = true, activated = true };
+                isOnOffMeshLink = true;
+                if (autoTraverseOffMeshLink) CompleteOffMeshLink();
+                return true;
+            }
+            return false;
+        }
+    }
+
+    public sealed class NavMeshPath
+    {
+        public Vector3[] corners { get; internal set; } = new Vector3[0];
+    }
+
+    public sealed class OffMeshLink : Behaviour
+    {
+        public Transform startTransform, endTransform;
+        public bool activated = true;
+    }
+
+    public struct OffMeshLinkData
+    {
+        public Vector3 startPos { get; internal set; }
+        public Vector3 endPos { get; internal set; }
+        public OffMeshLink offMeshLink { get; internal set; }
+        public bool valid { get; internal set; }
+        public bool activated { get; internal set; }
+    }
+
+    public sealed class NavMeshObstacle : Behaviour { }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position;
+        public float distance;
+        public bool hit;
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        // There is no baked navmesh: every point counts as on it.
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, hit = true };
+            return true;
+        }
+    }
+}

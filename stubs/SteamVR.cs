@@ -1,0 +1,135 @@
+// Stand-in for the SteamVR plugin (SteamVR_Controller, SteamVR_TrackedObject, Valve.VR types): device state is set by the host, haptics print.
+using UnityEngine;
+using Valve.VR;
+
+namespace Valve.VR
+{
+    public enum EVRButtonId
+    {
+        k_EButton_System = 0,
+        k_EButton_ApplicationMenu = 1,
+        k_EButton_Grip = 2,
+        k_EButton_Axis0 = 32,
+        k_EButton_Axis1 = 33,
+        k_EButton_Axis2 = 34,
+        k_EButton_Axis3 = 35,
+        k_EButton_Axis4 = 36,
+        k_EButton_SteamVR_Touchpad = 32,
+        k_EButton_SteamVR_Trigger = 33,
+    }
+
+    public struct VRControllerAxis_t
+    {
+        public float x, y;
+    }
+
+    public struct VRControllerState_t
+    {
+        public uint unPacketNum;
+        public ulong ulButtonPressed, ulButtonTouched;
+        public VRControllerAxis_t rAxis0, rAxis1, rAxis2, rAxis3, rAxis4;
+    }
+}
+
+public class SteamVR_Controller
+{
+    public class ButtonMask
+    {
+        public const ulong System = 1ul << (int)EVRButtonId.k_EButton_System;
+        public const ulong ApplicationMenu = 1ul << (int)EVRButtonId.k_EButton_ApplicationMenu;
+        public const ulong Grip = 1ul << (int)EVRButtonId.k_EButton_Grip;
+        public const ulong Axis0 = 1ul << (int)EVRButtonId.k_EButton_Axis0;
+        public const ulong Axis1 = 1ul << (int)EVRButtonId.k_EButton_Axis1;
+        public const ulong Axis2 = 1ul << (int)EVRButtonId.k_EButton_Axis2;
+        public const ulong Axis3 = 1ul << (int)EVRButtonId.k_EButton_Axis3;
+        public const ulong Axis4 = 1ul << (int)EVRButtonId.k_EButton_Axis4;
+        public const ulong Touchpad = 1ul << (int)EVRButtonId.k_EButton_SteamVR_Touchpad;
+        public const ulong Trigger = 1ul << (int)EVRButtonId.k_EButton_SteamVR_Trigger;
+    }
+
+    public class Device
+    {
+        internal Vector3 position;
+        internal Quaternion rotation;
+        internal bool posed;
+        internal float trigger;
+        internal ulong held, prevHeld;
+
+        public Device(uint i) { index = i; }
+
+        public uint index { get; private set; }
+        public float hairTriggerDelta = 0.1f;
+        // Stand-in record of the last pulse, in microseconds.
+        public ushort lastHapticPulse;
+
+        public VRControllerState_t GetState()
+        {
+            VRControllerState_t state = new VRControllerState_t { ulButtonPressed = held };
+            state.rAxis1.x = trigger;
+            return state;
+        }
+
+        public bool GetPress(ulong buttonMask) { return (held & buttonMask) != 0; }
+        public bool GetPressDown(ulong buttonMask) { return (held & buttonMask) != 0 && (prevHeld & buttonMask) == 0; }
+        public bool GetPressUp(ulong buttonMask) { return (held & buttonMask) == 0 && (prevHeld & buttonMask) != 0; }
+        public bool GetPress(EVRButtonId buttonId) { return GetPress(1ul << (int)buttonId); }
+        public bool GetPressDown(EVRButtonId buttonId) { return GetPressDown(1ul << (int)buttonId); }
+        public bool GetPressUp(EVRButtonId buttonId) { return GetPressUp(1ul << (int)buttonId); }
+
+        public void TriggerHapticPulse(ushort durationMicroSec = 500, EVRButtonId buttonId = EVRButtonId.k_EButton_SteamVR_Touchpad)
+        {
+            lastHapticPulse = durationMicroSec;
+            Loop.Print("haptic: device " + index + " pulse " + durationMicroSec + " us");
+        }
+    }
+
+    static Device[] devices = new Device[16];
+
+    // An index outside 0..15 (such as -1, no device) throws, as in SteamVR.
+    public static Device Input(int deviceIndex)
+    {
+        return devices[deviceIndex] ?? (devices[deviceIndex] = new Device((uint)deviceIndex));
+    }
+
+    // Host side: the input script sets each device's state before a frame.
+    public static void SetPose(int i, Vector3 pos, Quaternion rot) { Device d = Input(i); d.position = pos; d.rotation = rot; d.posed = true; }
+    public static void SetTrigger(int i, float v) { Input(i).trigger = v; }
+    public static void SetMenu(int i, bool held)
+    {
+        Device d = Input(i);
+        d.held = held ? d.held | ButtonMask.ApplicationMenu : d.held & ~ButtonMask.ApplicationMenu;
+    }
+
+    internal static void EndFrame()
+    {
+        foreach (Device d in devices) if (d != null) d.prevHeld = d.held;
+    }
+
+    internal static void ResetAll() { devices = new Device[16]; }
+}
+
+public class SteamVR_TrackedObject : MonoBehaviour
+{
+    public enum EIndex { None = -1, Hmd = 0, Device1, Device2, Device3, Device4, Device5, Device6, Device7, Device8, Device9, Device10, Device11, Device12, Device13, Device14, Device15 }
+
+    public EIndex index;
+    // Like SteamVR: the pose is relative to origin when set, else to the parent (the play area).
+    public Transform origin;
+
+    void Update()
+    {
+        if (index == EIndex.None) return;
+        SteamVR_Controller.Device device = SteamVR_Controller.Input((int)index);
+        if (!device.posed) return;
+        if (origin != null)
+        {
+            transform.position = origin.TransformPoint(device.position);
+            transform.rotation = origin.rotation * device.rotation;
+        }
+        else
+        {
+            transform.localPosition = device.position;
+            transform.localRotation = device.rotation;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the Unity engine's UI, events and scene management (UnityEngine.UI, UnityEngine.Events, UnityEngine.SceneManagement): values are kept, nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public class Graphic : MonoBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class Image : Graphic
+    {
+        float fill = 1f;
+        public Sprite sprite { get; set; }
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+    }
+
+    public class Text : Graphic
+    {
+        string shown = "";
+
+        // A screen would show the text: a change on an active object prints.
+        public string text
+        {
+            get { return shown; }
+            set { shown = value; if (gameObject.activeInHierarchy) Loop.Print("ui: " + gameObject.name + " shows " + value + " at " + transform.position); }
+        }
+    }
+
+    public class Button : MonoBehaviour
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        // Selecting highlights the button; the stand-in prints it.
+        public void Select() { Loop.Print("ui: " + gameObject.name + " selected"); }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+}
