@@ -6,8 +6,8 @@ public static partial class Scene
 {
     /// <summary>
     /// The hero AI's world: the AI manager (on when ai), the hero's NavMeshAgent and HeroAI, the
-    /// JumpLinkManager, waypoints (three safe on the ground and a low platform, one on the hero's
-    /// raised platform, one in the air), a pillar beside the safe route, and a raised platform with
+    /// JumpLinkManager, waypoints (three safe: two on the ground, one on a thin platform; one on
+    /// the hero's raised platform and one in the air), a pillar beside the safe route, and a raised platform with
     /// a JumpPoint_Generator. Runs after BuildHero and BuildBoss: the hero and the attack zone exist.
     /// </summary>
     static void BuildAI(bool ai)
@@ -29,8 +29,9 @@ public static partial class Scene
         });
         Obj("JumpLinkManager").AddComponent<JumpLinkManager>();
 
-        // A low platform the hero steps onto; broken, it drops the hero onto the ground.
-        Breakable(Box("AILowPlatform", new Vector3(-12, -0.15f, -8), new Vector3(6, 0.5f, 6), "Platform")).gameObject.AddComponent<Platform>();
+        // A thin platform on the ground that the hero steps onto; broken, it drops the hero onto
+        // its pieces and, when they glide back, onto the ground.
+        Breakable(Box("AILowPlatform", new Vector3(-12, 0.05f, -8), new Vector3(6, 0.1f, 6), "Platform")).gameObject.AddComponent<Platform>();
 
         // A raised platform at the ground's west edge: its generator lays jump links round it, with
         // end links only where the rays find ground (none off the west side).
@@ -40,17 +41,17 @@ public static partial class Scene
 
         // Above the hero's start a waypoint looks 2 units down for its platform, or marks itself
         // in the air.
-        Waypoint("WaypointLowPlatform", new Vector3(-12, 1.5f, -8), true);
-        Waypoint("WaypointRight", new Vector3(10, 1.5f, -8), true);
-        Waypoint("WaypointBack", new Vector3(0, 1.5f, -14), true);
-        Waypoint("WaypointRaisedPlatform", new Vector3(8, 4, 4), false);
-        Waypoint("WaypointAir", new Vector3(0, 10, -8), false);
+        AIWaypoint("WaypointLowPlatform", new Vector3(-12, 1.5f, -8), true);
+        AIWaypoint("WaypointRight", new Vector3(10, 1.5f, -8), true);
+        AIWaypoint("WaypointBack", new Vector3(0, 1.5f, -14), true);
+        AIWaypoint("WaypointRaisedPlatform", new Vector3(8, 4, 4), false);
+        AIWaypoint("WaypointAir", new Vector3(0, 10, -8), false);
 
         // Beside the route between the safe points: the hero passes within reach without touching.
         Box("Pillar", new Vector3(3, 2, -5), new Vector3(1.5f, 4, 1.5f), "Obstacle").AddComponent<Pillar>();
     }
 
-    static Waypoint Waypoint(string name, Vector3 pos, bool safe)
+    static Waypoint AIWaypoint(string name, Vector3 pos, bool safe)
     {
         Waypoint waypoint = Obj(name, null, pos).AddComponent<Waypoint>();
         SetAIField(waypoint, "safePoint", safe);

@@ -11,7 +11,8 @@ public static partial class Scene
     /// </summary>
     static void BuildBoss()
     {
-        // Turned to face the hero: the devices' poses are in the rig's frame, +z toward the hero.
+        // Turned to face the hero: the devices' poses are in the rig's frame, +z toward the hero; rig-local
+        // (x, y, z) is world (-x, y, 16 - z), so the hero's start (0, 1, 0) is pose (0, 1, 16).
         GameObject rig = Obj("BossRig", null, new Vector3(0, 0, 16));
         rig.transform.rotation = Quaternion.Euler(0, 180, 0);
         Transform head = Tracked("Camera (eye)", rig.transform, SteamVR_TrackedObject.EIndex.Hmd, new Vector3(0, 8, 0));
@@ -38,7 +39,7 @@ public static partial class Scene
         // Parts: the body stands on the ground; the core sits low on its front, in the hero's reach.
         GameObject body = Box("BossBody", new Vector3(0, 3, 16), new Vector3(4, 6, 3), "Boss", bones.pelvis);
         body.AddComponent<BossBody>().damageResistancePercentage = 0.2f;
-        GameObject core = Box("BossCore", new Vector3(0, 2, 14.2f), new Vector3(1.2f, 1.2f, 0.6f), "Boss", bones.lowAbs);
+        GameObject core = Box("BossCore", new Vector3(0, 1.5f, 14.2f), new Vector3(1.2f, 1.2f, 0.6f), "Boss", bones.lowAbs);
         BossCore bossCore = core.AddComponent<BossCore>();
         bossCore.infiniteHealth = false;
         bossCore.maxHealth = 100;

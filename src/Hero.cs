@@ -55,11 +55,16 @@ public class Hero : MonoBehaviour
     public GameObject aura;
     public float respawnBubbleDuration = 2f;
 
-    internal Rigidbody rb;
-    internal CapsuleCollider capsuleCollider;
-    internal Hero_AnimationController heroAnimatorController;
-    internal bool gameplayControlsDisabled;
-    internal GameObject collidedObject;
+    [HideInInspector]
+    public Rigidbody rb;
+    [HideInInspector]
+    public CapsuleCollider capsuleCollider;
+    [HideInInspector]
+    public Hero_AnimationController heroAnimatorController;
+    [HideInInspector]
+    public bool gameplayControlsDisabled;
+    [HideInInspector]
+    public GameObject collidedObject;
     private float knockbackTimer;
 
     void Awake()

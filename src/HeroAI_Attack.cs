@@ -98,8 +98,8 @@ public class HeroAI_Attack : AI {
 
                 isPointGrounded = target.isGrounded();
                 
-                // Airborne attacks jump toward the navmesh point, not the part.
-                this.currAttackPos = destination;
+                // Airborne attacks jump toward the navmesh point, a dive onto the part itself.
+                this.currAttackPos = currAttackState == AI_ATTACK_STATE.Dive ? currAttackPos : destination;
                 _agent.destination = destination;
                 return true;
             }
@@ -233,10 +233,17 @@ public class HeroAI_Attack : AI {
                 if (_agent.remainingDistance < distToJump) {
                     AI.heroAi.tryHeroJump(currAttackPos);
                 }
-            } else if (_hero.rb.velocity.y < 0.0f) {
-                // Past the top of the arc the hero dives straight down onto the part.
-                _hero.Dive();
-                hasAttack = true;
+            } else {
+                Vector3 heroPos = _hero.transform.position, attackPos = currAttackPos;
+                heroPos.y = attackPos.y = 0.0f;
+                // Coming down within half a unit of the part on X and Z, the hero dives onto it;
+                // landing first ends the attack without a dive.
+                if (_hero.rb.velocity.y < 0.0f && (attackPos - heroPos).magnitude < 0.5f) {
+                    _hero.Dive();
+                    hasAttack = true;
+                } else if (_hero.currentState == Hero.E_State.Grounded) {
+                    hasAttack = true;
+                }
             }
         } else {
             if (_hero.currentState == Hero.E_State.Grounded) {

@@ -17,12 +17,9 @@ public class AITests
 
     static FieldInfo Field(object o, string name)
     {
-        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, Private);
-            if (f != null) return f;
-        }
-        return null;
+        System.Type t = o.GetType();
+        while (t.GetField(name, Private) == null) t = t.BaseType;
+        return t.GetField(name, Private);
     }
     static T Get<T>(object o, string name) { return (T)Field(o, name).GetValue(o); }
     static void Set(object o, string name, object value) { Field(o, name).SetValue(o, value); }
@@ -69,7 +66,7 @@ public class AITests
         Assert.Equal(HeroAI.AI_STATE.Idle, State);
         Assert.False(Agent.hasPath);
 
-        // Weights are relative: 30 and 70 need not sum to 100.
+        // Weights are relative: 3 and 7 need not sum to 100.
         Start(0, 3, 7);
         MethodInfo roll = typeof(HeroAI).GetMethod("getRandFSM", Private);
         int attacks = Enumerable.Range(0, 2000).Count(i => ((HeroAI.FSM)roll.Invoke(HeroAI, null)).state == HeroAI.AI_STATE.Attack);
@@ -95,14 +92,143 @@ public class AITests
     [InlineData(HeroAI_Attack.AI_ATTACK_STATE.Dive)]
     public void AttackWalksToPartDamagesItThenGoesIdle(HeroAI_Attack.AI_ATTACK_STATE kind)
     {
-        Start(0, 0, 100);
-        HeroAI_Attack attack = HeroAI._attack;
-        Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
-        Set(attack, "currAttackState", kind);
+        // The attack kind is rolled with the part: the first seed that rolls this kind.
+        HeroAI_Attack attack = null;
+        for (int seed = 1; attack == null || attack._currAttackState != kind; seed++)
+        {
+            Start(0, 0, 100);
+            Random.InitState(seed);
+            attack = HeroAI._attack;
+            Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
+        }
         Assert.Contains(HeroAI_AttackZone.instance._validParts, p => FlatDistance(p.transform.position, Agent.destination) < 4);
         float health = BossHealth;
         Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 600));
+        Sim.Run(5); // the swing's trigger meets the part on the next frames
         Assert.True(BossHealth < health, "boss health " + BossHealth);
         Assert.Equal(0, Loop.errors);
+    }
+
+    [Fact]
+    public void MinesDropOnTheRandomTimerEvenWhileIdle()
+    {
+        Start(100, 0, 0);
+        Sim.Run(45);
+        Assert.Empty(Object.FindObjectsOfType<Hero_MineInstance>()); // the interval is 1 to 5 s
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<Hero_MineInstance>().Length == 1, 210));
+        Assert.True(Hero.mine.isOnCooldown);
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<Hero_MineInstance>().Length == 2, 400));
+    }
+
+    [Fact]
+    public void BrokenPlatformUnderTheHeroMakesItFallAndTheGroundGivesControlBack()
+    {
+        Start(0, 100, 0);
+        OnlySafe("WaypointLowPlatform");
+        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 300));
+        Sim.Run(3);
+        GameObject.Find("AILowPlatform").GetComponent<Fracture>().FractureSequence();
+        Sim.Run(1);
+        Assert.True(Get<bool>(HeroAI, "isFalling"));
+        Assert.False(Agent.enabled);
+        Sim.Run(100);
+        Assert.True(Get<bool>(HeroAI, "isFalling")); // on the pieces
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isFalling"), 200)); // they glide back: on the ground
+        Assert.True(Agent.enabled);
+        Assert.InRange(Hero.transform.position.y, 0.95f, 1.05f);
+
+        // A whole platform ends a fall too.
+        Set(HeroAI, "isFalling", true);
+        Agent.enabled = false;
+        Hero.transform.position = new Vector3(8, 5, 4);
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isFalling"), 60));
+        Assert.InRange(Hero.transform.position.y, 4.2f, 4.3f);
+    }
+
+    [Fact]
+    public void PassingThePillarSwitchesItsObstacleOffAndBackOn()
+    {
+        Start(0, 100, 0);
+        OnlySafe("WaypointBack");
+        NavMeshObstacle obstacle = Object.FindObjectOfType<Pillar>()._obsatcle;
+        Assert.True(obstacle.enabled);
+        Assert.True(RunUntil(() => !obstacle.enabled, 10));
+        Assert.InRange(Hero.transform.position.z, -11.5f, 1.5f); // inside the 6.5 square round the pillar
+        Assert.True(RunUntil(() => obstacle.enabled, 200));
+        Assert.True(Hero.transform.position.z < -11.5f);
+        Assert.Null(Get<Pillar>(HeroAI, "currPillar"));
+    }
+
+    [Fact]
+    public void KnockedBackOrGrabbedTheAIWaitsUntilTheHeroStandsOnSomethingNotTheBoss()
+    {
+        Start(0, 100, 0);
+        Sim.Run(5);
+        Hero.Knockback(new Vector3(0, 8, -4));
+        Sim.Run(2);
+        Assert.True(Get<bool>(HeroAI, "isKnockBack"));
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isKnockBack"), 200));
+        Assert.Equal(Hero.E_State.Grounded, Hero.currentState);
+        Assert.False(Get<bool>(HeroAI, "foundNewPoint"));
+
+        // Grabbed and dropped onto the boss's body: still waiting until it is off the boss.
+        Grabbable grabbable = Hero.GetComponent<Grabbable>();
+        grabbable.GetGrabbed(GameObject.Find("BossBody").transform);
+        Sim.Run(2);
+        Assert.True(Get<bool>(HeroAI, "isGrabbed"));
+        grabbable.Release(Vector3.zero);
+        Hero.transform.position = new Vector3(0, 7.1f, 16);
+        Sim.Run(20);
+        Assert.True(Get<bool>(HeroAI, "isGrabbed"));
+        Hero.transform.position = new Vector3(0, 1.1f, 0);
+        Sim.Run(3);
+        Assert.False(Get<bool>(HeroAI, "isGrabbed"));
+        Assert.Equal(0, Loop.errors);
+    }
+
+    [Fact]
+    public void JumpPointGeneratorLaysStartLinksRoundItsPlatformAndEndLinksWhereRaysHit()
+    {
+        Sim.Start(ai: true);
+        Sim.Run(1);
+        JumpPoint_Generator generator = Object.FindObjectOfType<JumpPoint_Generator>();
+        List<GameObject> starts = generator.getStartLink();
+        Assert.Equal(4 * JumpLinkManager.instance._pointsPerAxis, starts.Count);
+        // Rays 2 to 5 ahead find the ground on three sides; off the west edge they find nothing.
+        Assert.All(starts, s => Assert.Equal(s.transform.position.x < -28 ? 0 : 4, s.transform.childCount));
+        List<GameObject> endLinks = generator.getEndLink();
+        Assert.Equal(36, endLinks.Count);
+        Assert.All(endLinks, e => Assert.Equal(0f, e.transform.position.y, 3));
+        Assert.Same(starts[0], generator.getStartLink(starts[0].transform.GetChild(0).gameObject));
+        Assert.Null(generator.getStartLink(starts[0]));
+    }
+
+    [Fact]
+    public void WaypointsMarkThemselvesInAirOrTakeThePlatformBelow()
+    {
+        Sim.Start(ai: true);
+        Sim.Run(1);
+        Waypoint low = GameObject.Find("WaypointLowPlatform").GetComponent<Waypoint>();
+        Assert.Same(GameObject.Find("AILowPlatform").GetComponent<Platform>(), low._platform);
+        Assert.Same(GameObject.Find("Platform").GetComponent<Platform>(), GameObject.Find("WaypointRaisedPlatform").GetComponent<Waypoint>()._platform);
+        Waypoint air = GameObject.Find("WaypointAir").GetComponent<Waypoint>();
+        Assert.True(air._inAir);
+        Assert.Null(air._platform);
+        Waypoint ground = GameObject.Find("WaypointRight").GetComponent<Waypoint>();
+        Assert.False(ground._inAir);
+        Assert.Null(ground._platform);
+    }
+
+    [Fact]
+    public void WithTheAIOffTheKeyboardDrivesTheHeroDespiteTheAgent()
+    {
+        Sim.Start();
+        Sim.Run(2, "Space");
+        Sim.Run(300);
+        Assert.Equal(new Vector3(0, 1, 0), Hero.transform.position);
+        Assert.False(Agent.hasPath);
+        Assert.Empty(Object.FindObjectsOfType<Hero_MineInstance>());
+        Sim.Run(20, "W");
+        Assert.True(Hero.transform.position.z > 2);
     }
 }

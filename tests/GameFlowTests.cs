@@ -43,6 +43,7 @@ public class GameFlowTests
     public void PauseMenuOpensClosesNavigatesAndGoesBack()
     {
         StartInGameplay();
+        BossManager.Instance.TakeDamage(100);
         Sim.Run(1, "P");
         Assert.Same(GM.heroPauseMenu, GM.activeMenu);
         Assert.True(GM.heroPauseMenu.panel.activeSelf);
@@ -60,7 +61,7 @@ public class GameFlowTests
         Assert.True(Printed("ui: Restart selected"));
         Sim.Run(1, "Space");
         Assert.Null(GM.activeMenu);
-        Assert.NotEqual(Hero.E_State.Jumping, GM.hero.currentState);
+        Assert.Equal(0.9f, GM.bossHealthUI.healthBar.fillAmount, 3);
     }
 
     [Fact]
@@ -224,10 +225,12 @@ public class GameFlowTests
         Assert.True(ability.isOnCooldown);
         Assert.Equal(0f, meter.GetComponent<Image>().fillAmount);
         Sim.Run(5);
-        Assert.True(meter.GetComponent<Image>().fillAmount > 0.4f);
-        Assert.True(ability.isOnCooldown);
-        Sim.Run(12);
-        Assert.False(ability.isOnCooldown);
+        Assert.InRange(meter.GetComponent<Image>().fillAmount, 0.4f, 0.6f);
+        // The meter shows the cooldown alone; the ability also waits the delay.
+        Sim.Run(7);
         Assert.Equal(1f, meter.GetComponent<Image>().fillAmount);
+        Assert.True(ability.isOnCooldown);
+        Sim.Run(4);
+        Assert.False(ability.isOnCooldown);
     }
 }
