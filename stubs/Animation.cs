@@ -9,8 +9,6 @@ namespace UnityEngine
         internal int hash;
         internal float elapsed, clip;
 
-        public int fullPathHash { get { return hash; } }
-        public int shortNameHash { get { return hash; } }
         public float normalizedTime { get { return clip > 0f ? elapsed / clip : 0f; } }
         public float length { get { return clip; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == hash; }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public float spatialBlend { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
 
@@ -32,17 +31,7 @@ namespace UnityEngine
             Print(clip, volume);
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null && CanPlay()) Print(clip, volume * volumeScale);
-        }
-
         public void Stop() { playing = false; }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            Loop.Print(FormattableString.Invariant($"audio: one shot plays {clip.name} at {position} pitch 1 volume {volume}"));
-        }
 
         bool CanPlay()
         {

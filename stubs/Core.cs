@@ -36,8 +36,6 @@ namespace UnityEngine
             if (obj && !Loop.pendingDestroy.Contains(obj)) Loop.pendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj) { Loop.DestroyNow(obj); }
-
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -231,7 +229,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -257,8 +254,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopAllCoroutines() { foreach (Coroutine co in Loop.coroutines) if (co.owner == this) co.done = true; }
 
         public void Invoke(string methodName, float time)
         {
@@ -540,7 +535,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Transform GetChild(int index) { return children[index]; }
 
@@ -606,9 +600,7 @@ namespace UnityEngine
         public static float deltaTime = 0.02f;
         public static float fixedDeltaTime = 0.02f;
         public static float time;
-        public static float timeScale = 1f;
         public static int frameCount;
-        public static float unscaledDeltaTime { get { return deltaTime; } }
     }
 
     public static class Application
@@ -622,9 +614,7 @@ namespace UnityEngine
         public static void Log(object message) { Loop.Print(message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message) { Loop.Print("warning: " + message); }
         public static void LogError(object message) { Loop.errors++; Loop.Print("error: " + message); }
-        public static void LogException(Exception e) { Loop.Error(e); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
     }
 
     public static class Input
@@ -661,7 +651,6 @@ namespace UnityEngine
             return value;
         }
 
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 
     public enum KeyCode

@@ -48,8 +48,6 @@ namespace UnityEngine
             link = new OffMeshLinkData();
         }
 
-        public bool Warp(Vector3 newPosition) { sim = newPosition; transform.position = newPosition; return true; }
-
         void PlaceXZ(Vector3 p)
         {
             if (followTransform) transform.position = new Vector3(p.x, transform.position.y, p.z);
@@ -128,7 +126,6 @@ namespace UnityEngine
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
 
         // There is no baked navmesh: every point counts as on it.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)

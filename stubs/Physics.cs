@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1f;
-        public float drag;
         public bool useGravity = true;
         public bool isKinematic;
 
@@ -148,8 +147,6 @@ namespace UnityEngine
             }
             return index;
         }
-
-        public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
 
         public static int GetMask(params string[] layerNames)
         {

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material instance, shared;
+        Material instance;
 
         public bool enabled { get; set; } = true;
 
@@ -16,7 +16,7 @@ namespace UnityEngine
             {
                 if (instance == null || instance.owner != this)
                 {
-                    Material source = instance ?? shared;
+                    Material source = instance;
                     instance = source != null ? new Material(source) { name = source.name + " (Instance)" } : new Material { name = gameObject.name };
                     instance.owner = this;
                 }
@@ -26,8 +26,6 @@ namespace UnityEngine
         }
 
         public Material[] materials { get { return new[] { material }; } }
-
-        public Material sharedMaterial { get { return instance ?? shared; } set { shared = value; instance = null; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -106,7 +104,6 @@ namespace UnityEngine
     {
         Mesh m;
         public Mesh mesh { get { return m ?? (m = new Mesh()); } set { m = value; } }
-        public Mesh sharedMesh { get { return mesh; } set { m = value; } }
     }
 
     public sealed class ParticleSystem : Component
@@ -186,7 +183,6 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }

@@ -25,9 +25,8 @@ namespace Valve.VR
 
     public struct VRControllerState_t
     {
-        public uint unPacketNum;
         public ulong ulButtonPressed, ulButtonTouched;
-        public VRControllerAxis_t rAxis0, rAxis1, rAxis2, rAxis3, rAxis4;
+        public VRControllerAxis_t rAxis1;
     }
 }
 
@@ -37,13 +36,6 @@ public class SteamVR_Controller
     {
         public const ulong System = 1ul << (int)EVRButtonId.k_EButton_System;
         public const ulong ApplicationMenu = 1ul << (int)EVRButtonId.k_EButton_ApplicationMenu;
-        public const ulong Grip = 1ul << (int)EVRButtonId.k_EButton_Grip;
-        public const ulong Axis0 = 1ul << (int)EVRButtonId.k_EButton_Axis0;
-        public const ulong Axis1 = 1ul << (int)EVRButtonId.k_EButton_Axis1;
-        public const ulong Axis2 = 1ul << (int)EVRButtonId.k_EButton_Axis2;
-        public const ulong Axis3 = 1ul << (int)EVRButtonId.k_EButton_Axis3;
-        public const ulong Axis4 = 1ul << (int)EVRButtonId.k_EButton_Axis4;
-        public const ulong Touchpad = 1ul << (int)EVRButtonId.k_EButton_SteamVR_Touchpad;
         public const ulong Trigger = 1ul << (int)EVRButtonId.k_EButton_SteamVR_Trigger;
     }
 

@@ -10,8 +10,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
     }
 }
@@ -57,9 +55,8 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
+    /// <summary>The scripts only name this namespace; nothing in it is called.</summary>
     public struct Scene
     {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 }
