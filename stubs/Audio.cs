@@ -13,10 +13,20 @@ namespace UnityEngine
     {
         bool playing;
         float started;
+        float currentPitch = 1f;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
+        // A pitch change on a sounding source is heard, so it prints.
+        public float pitch
+        {
+            get { return currentPitch; }
+            set
+            {
+                if (value != currentPitch && isPlaying) Loop.Print(FormattableString.Invariant($"audio: {gameObject.name} pitch {value:0.###}"));
+                currentPitch = value;
+            }
+        }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
 
@@ -28,7 +38,7 @@ namespace UnityEngine
             if (clip == null || !CanPlay()) return;
             playing = true;
             started = Time.time;
-            Print(clip, volume);
+            Loop.Print(FormattableString.Invariant($"audio: {gameObject.name} plays {clip.name} at {transform.position} pitch {pitch} volume {volume}"));
         }
 
         public void Stop() { playing = false; }
@@ -38,11 +48,6 @@ namespace UnityEngine
             if (enabled && gameObject.activeInHierarchy) return true;
             Debug.LogWarning("Can not play a disabled audio source");
             return false;
-        }
-
-        void Print(AudioClip c, float v)
-        {
-            Loop.Print(FormattableString.Invariant($"audio: {gameObject.name} plays {c.name} at {transform.position} pitch {pitch} volume {v}"));
         }
     }
 }
