@@ -7,18 +7,14 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int hash;
-        internal float elapsed, clip;
 
-        public float normalizedTime { get { return clip > 0f ? elapsed / clip : 0f; } }
-        public float length { get { return clip; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
     }
 
     public class Animator : Behaviour
     {
-        // How long a played state lasts, unless clipLengths has an entry for its hash.
+        // How long a played state lasts.
         public float clipLength = 1f;
-        public Dictionary<int, float> clipLengths = new Dictionary<int, float>();
 
         int state;
         float started;
@@ -37,46 +33,33 @@ namespace UnityEngine
             return (int)~c;
         }
 
-        float Length(int hash) { float l; return clipLengths.TryGetValue(hash, out l) ? l : clipLength; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
-
         // NegativeInfinity keeps a state that is already playing at its time, as in Unity; otherwise it starts at normalizedTime.
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             bool running = GetCurrentAnimatorStateInfo(0).hash == stateNameHash && stateNameHash != 0;
             if (float.IsNegativeInfinity(normalizedTime) && running) return;
             state = stateNameHash;
-            started = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * Length(stateNameHash);
+            started = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * clipLength;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimatorStateInfo info = new AnimatorStateInfo();
-            float elapsed = Time.time - started, clip = Length(state);
-            if (state != 0 && elapsed < clip)
+            if (state != 0 && Time.time - started < clipLength)
             {
                 info.hash = state;
-                info.elapsed = elapsed;
-                info.clip = clip;
             }
             return info;
         }
 
         // Triggers are bools that nothing consumes here; GetBool reads them as in Unity.
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { bools[id] = true; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { bools[id] = false; }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { bools[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { bool b; return bools.TryGetValue(id, out b) && b; }
 
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float f; return floats.TryGetValue(id, out f) ? f : 0f; }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
         int velocityFrame = -1;
         OffMeshLinkData link;
 
-        public float speed = 3.5f, acceleration = 8f, angularSpeed = 120f, stoppingDistance, radius = 0.5f, height = 2f;
+        public float speed = 3.5f, stoppingDistance, radius = 0.5f;
         public bool autoTraverseOffMeshLink = true, updateRotation = true, autoRepath = true;
 
         public Vector3 destination { get { return pathSet ? dest : nextPosition; } set { SetDestination(value); } }
@@ -86,7 +86,7 @@ namespace UnityEngine
                 if (!l.activated || !l.enabled || !l.gameObject.activeInHierarchy || l.startTransform == null || l.endTransform == null) continue;
                 Vector3 start = l.startTransform.position, end = l.endTransform.position;
                 if (FlatDistance(pos, start) > radius || FlatDistance(dest, end) >= FlatDistance(dest, start)) continue;
-                link = new OffMeshLinkData { startPos = start, endPos = end, offMeshLink = l, valid = true, activated = true };
+                link = new OffMeshLinkData { endPos = end, offMeshLink = l };
                 isOnOffMeshLink = true;
                 if (autoTraverseOffMeshLink) CompleteOffMeshLink();
                 return true;
@@ -108,11 +108,8 @@ namespace UnityEngine
 
     public struct OffMeshLinkData
     {
-        public Vector3 startPos { get; internal set; }
         public Vector3 endPos { get; internal set; }
         public OffMeshLink offMeshLink { get; internal set; }
-        public bool valid { get; internal set; }
-        public bool activated { get; internal set; }
     }
 
     public sealed class NavMeshObstacle : Behaviour { }
@@ -120,13 +117,11 @@ namespace UnityEngine
     public struct NavMeshHit
     {
         public Vector3 position;
-        public float distance;
         public bool hit;
     }
 
     public static class NavMesh
     {
-
         // There is no baked navmesh: every point counts as on it.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {

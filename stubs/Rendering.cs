@@ -44,7 +44,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 
@@ -92,7 +91,7 @@ namespace UnityEngine
             set { verts = (Vector3[])value.Clone(); RecalculateBounds(); }
         }
 
-        public void RecalculateBounds()
+        void RecalculateBounds()
         {
             Bounds b = new Bounds(verts.Length > 0 ? verts[0] : Vector3.zero, Vector3.zero);
             foreach (Vector3 v in verts) b.Encapsulate(v);
@@ -141,25 +140,13 @@ namespace UnityEngine
     {
         Matrix4x4? projection;
 
-        public float fieldOfView { get; set; } = 60f;
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera")) return c;
-                return null;
-            }
-        }
-
-        // Unset, it is the perspective of fieldOfView at a 16:9 aspect, near 0.3, far 1000.
+        // Unset, it is the perspective of a 60 degree field of view at a 16:9 aspect, near 0.3, far 1000.
         public Matrix4x4 projectionMatrix
         {
             get
             {
                 if (projection.HasValue) return projection.Value;
-                float f = 1f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f), near = 0.3f, far = 1000f;
+                float f = 1f / Mathf.Tan(60f * Mathf.Deg2Rad * 0.5f), near = 0.3f, far = 1000f;
                 return new Matrix4x4 { m00 = f * 9f / 16f, m11 = f, m22 = -(far + near) / (far - near), m23 = -2f * far * near / (far - near), m32 = -1f };
             }
             set { projection = value; }

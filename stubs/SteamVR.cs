@@ -25,7 +25,7 @@ namespace Valve.VR
 
     public struct VRControllerState_t
     {
-        public ulong ulButtonPressed, ulButtonTouched;
+        public ulong ulButtonPressed;
         public VRControllerAxis_t rAxis1;
     }
 }
@@ -34,9 +34,7 @@ public class SteamVR_Controller
 {
     public class ButtonMask
     {
-        public const ulong System = 1ul << (int)EVRButtonId.k_EButton_System;
         public const ulong ApplicationMenu = 1ul << (int)EVRButtonId.k_EButton_ApplicationMenu;
-        public const ulong Trigger = 1ul << (int)EVRButtonId.k_EButton_SteamVR_Trigger;
     }
 
     public class Device
@@ -51,8 +49,6 @@ public class SteamVR_Controller
 
         public uint index { get; private set; }
         public float hairTriggerDelta = 0.1f;
-        // Stand-in record of the last pulse, in microseconds.
-        public ushort lastHapticPulse;
 
         public VRControllerState_t GetState()
         {
@@ -61,16 +57,10 @@ public class SteamVR_Controller
             return state;
         }
 
-        public bool GetPress(ulong buttonMask) { return (held & buttonMask) != 0; }
         public bool GetPressDown(ulong buttonMask) { return (held & buttonMask) != 0 && (prevHeld & buttonMask) == 0; }
-        public bool GetPressUp(ulong buttonMask) { return (held & buttonMask) == 0 && (prevHeld & buttonMask) != 0; }
-        public bool GetPress(EVRButtonId buttonId) { return GetPress(1ul << (int)buttonId); }
-        public bool GetPressDown(EVRButtonId buttonId) { return GetPressDown(1ul << (int)buttonId); }
-        public bool GetPressUp(EVRButtonId buttonId) { return GetPressUp(1ul << (int)buttonId); }
 
         public void TriggerHapticPulse(ushort durationMicroSec = 500, EVRButtonId buttonId = EVRButtonId.k_EButton_SteamVR_Touchpad)
         {
-            lastHapticPulse = durationMicroSec;
             Loop.Print("haptic: device " + index + " pulse " + durationMicroSec + " us");
         }
     }
@@ -105,23 +95,14 @@ public class SteamVR_TrackedObject : MonoBehaviour
     public enum EIndex { None = -1, Hmd = 0, Device1, Device2, Device3, Device4, Device5, Device6, Device7, Device8, Device9, Device10, Device11, Device12, Device13, Device14, Device15 }
 
     public EIndex index;
-    // Like SteamVR: the pose is relative to origin when set, else to the parent (the play area).
-    public Transform origin;
 
     void Update()
     {
         if (index == EIndex.None) return;
         SteamVR_Controller.Device device = SteamVR_Controller.Input((int)index);
         if (!device.posed) return;
-        if (origin != null)
-        {
-            transform.position = origin.TransformPoint(device.position);
-            transform.rotation = origin.rotation * device.rotation;
-        }
-        else
-        {
-            transform.localPosition = device.position;
-            transform.localRotation = device.rotation;
-        }
+        // The pose is relative to the parent, the play area.
+        transform.localPosition = device.position;
+        transform.localRotation = device.rotation;
     }
 }

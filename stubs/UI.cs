@@ -18,19 +18,13 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public class Graphic : MonoBehaviour
-    {
-        public Color color { get; set; } = Color.white;
-    }
-
-    public class Image : Graphic
+    public class Image : MonoBehaviour
     {
         float fill = 1f;
-        public Sprite sprite { get; set; }
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         string shown = "";
 
