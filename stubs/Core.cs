@@ -57,7 +57,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
@@ -97,7 +96,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
         public string tag { get { return tagName; } set { tagName = value; } }
         public int layer { get { return layerIndex; } set { layerIndex = value; } }
         public bool activeSelf { get { return active; } }
@@ -203,7 +201,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -253,7 +250,6 @@ namespace UnityEngine
             foreach (Coroutine co in Loop.coroutines) if (co.owner == this && ReferenceEquals(co.routine, routine)) co.done = true;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
         public void Invoke(string methodName, float time)
         {
@@ -262,7 +258,6 @@ namespace UnityEngine
 
         public bool IsInvoking(string methodName) { return Loop.invokes.Any(i => i.owner == this && i.method == methodName); }
         public void CancelInvoke(string methodName) { Loop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public void CancelInvoke() { Loop.invokes.RemoveAll(i => i.owner == this); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -497,7 +492,6 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -570,7 +564,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
@@ -614,7 +607,6 @@ namespace UnityEngine
         public static void Log(object message) { Loop.Print(message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message) { Loop.Print("warning: " + message); }
         public static void LogError(object message) { Loop.errors++; Loop.Print("error: " + message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
     }
 
     public static class Input

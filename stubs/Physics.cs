@@ -17,7 +17,6 @@ namespace UnityEngine
         public bool isKinematic;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -125,7 +124,6 @@ namespace UnityEngine
         public ContactPoint[] contacts;
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return rigidbody ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public struct LayerMask
@@ -277,11 +275,6 @@ namespace UnityEngine
             if (body && body.gameObject != self.gameObject) Loop.SendToObject(body.gameObject, message, arg);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {

@@ -61,7 +61,6 @@ namespace UnityEngine
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
@@ -128,10 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true)
-        {
-            foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
-        }
 
         ParticleSystem[] Systems(bool withChildren) { return withChildren ? gameObject.GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
     }
