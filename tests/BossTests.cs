@@ -14,7 +14,6 @@ public class BossTests
     static Hero HeroNow { get { return GM.hero; } }
     static BossHand Left { get { return GameObject.Find("BossHandLeft").GetComponent<BossHand>(); } }
     static float BossHealth { get { return GM.bossHealthUI.GetComponent<Image>().fillAmount * BossManager.Instance.totalMaxHealth; } }
-    static bool Printed(string text) { return Loop.lines.Any(l => l.Contains(text)); }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
     static string Pose(int device, float x, float y, float z)
     {
@@ -64,7 +63,7 @@ public class BossTests
         Swing(1, new Vector3(-4, 1, 16), new Vector3(4, 1, 16), 0.25f);
         // 12.5 units a second of the 25 that deal the full 60.
         Assert.Equal(70, HeroNow.currentHealth, 3);
-        Assert.True(Printed("handSwingHit(Clone) play"));
+        Assert.True(Sim.Printed("handSwingHit(Clone) play"));
         Assert.Equal(1, GameObject.Find("Controller (left)").GetComponent<VRTK.VRTK_ControllerActions>().pulseCount);
         Assert.True(HeroNow.GetComponent<Rigidbody>().velocity.x < -5);
         float health = HeroNow.currentHealth;
@@ -97,7 +96,7 @@ public class BossTests
         Fracture obstacle = GameObject.Find("Obstacle").GetComponent<Fracture>();
         Swing(2, new Vector3(4, 1.5f, 12), new Vector3(12, 1.5f, 12), 0.4f);
         Assert.True(obstacle.broken);
-        Assert.True(Printed("haptic: Controller (right)"));
+        Assert.True(Sim.Printed("haptic: Controller (right)"));
     }
 
     [Fact]
@@ -169,7 +168,7 @@ public class BossTests
         Sim.Run(1, "J"); Sim.Run(3);
         Assert.Equal(1.5f, (before - BossHealth) / onCore, 3);
         Assert.Equal(200 - (before - BossHealth), Left.currentHealth, 3);
-        Assert.True(Printed("DamagePopUp(Clone) shows " + (onCore * 2).ToString("0.#", CultureInfo.InvariantCulture)));
+        Assert.True(Sim.Printed("DamagePopUp(Clone) shows " + (onCore * 2).ToString("0.#", CultureInfo.InvariantCulture)));
         Assert.NotEqual(Color.white, Left.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"));
 
         // The core's break costs coreBreakDamage on top of the hit.
@@ -188,7 +187,7 @@ public class BossTests
         HeroNow.transform.position = new Vector3(2.6f, 1, 12.8f);
         Sim.Run(1, "J"); Sim.Run(20);
         Assert.Equal(0, BossHealth);
-        Assert.True(Printed("Boss dies, hero wins."));
+        Assert.True(Sim.Printed("Boss dies, hero wins."));
         Assert.IsType<GameOverMenu>(GM.activeMenu);
     }
 

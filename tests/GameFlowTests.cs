@@ -15,7 +15,6 @@ public class GameFlowTests
         Sim.Run(1);
     }
 
-    static bool Printed(string text) { return Loop.lines.Any(l => l.Contains(text)); }
 
     /// <summary>The shell of the sphere'th sphere from the top (the scene builds them bottom up).</summary>
     static Renderer Shell(HealthIndicator indicator, int sphere)
@@ -58,7 +57,7 @@ public class GameFlowTests
 
         // S selects Restart, S again wraps to Resume, and Space confirms Resume.
         Sim.Run(1); Sim.Run(1, "P"); Sim.Run(1); Sim.Run(1, "S"); Sim.Run(1); Sim.Run(1, "S"); Sim.Run(1);
-        Assert.True(Printed("ui: Restart selected"));
+        Assert.True(Sim.Printed("ui: Restart selected"));
         Sim.Run(1, "Space");
         Assert.Null(GM.activeMenu);
         Assert.Equal(0.9f, GM.bossHealthUI.healthBar.fillAmount, 3);
@@ -143,7 +142,7 @@ public class GameFlowTests
     {
         StartInGameplay();
         Sim.Run(1, "T");
-        Assert.True(Printed("ui: DamagePopUp(Clone) shows 5 at (0.0, 2.0, 6.0)"));
+        Assert.True(Sim.Printed("ui: DamagePopUp(Clone) shows 5 at (0.0, 2.0, 6.0)"));
         Assert.True(Loop.quit);
 
         Text popUp = DamagePopUpPoolManager.Instance.GetComponentsInChildren<Text>().First(t => t.text == "5");
@@ -159,19 +158,19 @@ public class GameFlowTests
     public void BossDamageEmptiesOneSpherePerSlicePopsItAndSpeedsTheMusic()
     {
         StartInGameplay();
-        Assert.True(Printed("audio: Music plays battle music"));
+        Assert.True(Sim.Printed("audio: Music plays battle music"));
         BossManager.Instance.TakeDamage(200);
         Assert.Equal(0.8f, GM.bossHealthUI.healthBar.fillAmount, 3);
         Assert.NotEqual(Color.black, Shell(GM.bossHealthIndicator, 0).material.GetColor("_RimColor"));
-        Assert.False(Printed("BossHealthSpherePop"));
+        Assert.False(Sim.Printed("BossHealthSpherePop"));
         float pitch = AudioManager.Instance.music.pitch;
         Assert.True(pitch > 1f);
 
         BossManager.Instance.TakeDamage(100);
         Assert.Equal(Color.black, Shell(GM.bossHealthIndicator, 0).material.GetColor("_RimColor"));
         Assert.NotEqual(Color.black, Shell(GM.bossHealthIndicator, 1).material.GetColor("_RimColor"));
-        Assert.True(Printed("particles: BossHealthSpherePop(Clone) play at (8.0, 4.0, 10.0)"));
-        Assert.False(Printed("HeroHealthSpherePop"));
+        Assert.True(Sim.Printed("particles: BossHealthSpherePop(Clone) play at (8.0, 4.0, 10.0)"));
+        Assert.False(Sim.Printed("HeroHealthSpherePop"));
         Assert.True(AudioManager.Instance.music.pitch > pitch);
     }
 

@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -14,7 +13,6 @@ public class HeroTests
     static Vector3 Respawn { get { return GameObject.FindGameObjectWithTag("Respawn").transform.position; } }
     static float BossHealth { get { return GM.bossHealthUI.healthBar.fillAmount; } }
     static BossHand LeftHand { get { return GameObject.Find("BossHandLeft").GetComponent<BossHand>(); } }
-    static bool Printed(string text) { return Loop.lines.Any(l => l.Contains(text)); }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.1f, expected + " vs " + actual); }
 
     static void Play() { Sim.Start(); Sim.Run(2, "Space"); Sim.Run(5); }
@@ -84,15 +82,15 @@ public class HeroTests
         float health = BossHealth;
         Sim.Run(10, "J");
         Sim.Run(30);
-        Assert.True(BossHealth < health && Printed("attackHit") && !Printed("chargeBlast"));
+        Assert.True(BossHealth < health && Sim.Printed("attackHit") && !Sim.Printed("chargeBlast"));
 
         health = BossHealth;
         Sim.Run(60, "J");
-        Assert.True(H.attack.isChargeFull() && Printed("chargeFullFlash"));
+        Assert.True(H.attack.isChargeFull() && Sim.Printed("chargeFullFlash"));
         Sim.Run(2);
         Assert.Contains(H.GetComponentsInChildren<Hero_AttackInstance>(), i => i.chargedTrail.activeSelf && !i.normalTrail.activeSelf);
         Sim.Run(30);
-        Assert.True(health - BossHealth > 0.01f && Printed("chargeBlast"));
+        Assert.True(health - BossHealth > 0.01f && Sim.Printed("chargeBlast"));
 
         // A hand brought in front of the hero takes the swing.
         Place(new Vector3(0, 1, 4));
@@ -142,7 +140,7 @@ public class HeroTests
         Place(new Vector3(8, 12, 4), S.Falling);
         Sim.Run(1, "L");
         Sim.Run(10);
-        Assert.True(platform._isBroken && Printed("platformBreak"));
+        Assert.True(platform._isBroken && Sim.Printed("platformBreak"));
         Assert.Equal(4, platform.GetComponentsInChildren<FractureLerp>().Length);
         Sim.Run(400);
         Assert.True(!platform._isBroken && platform.GetComponent<Collider>().enabled);
@@ -155,10 +153,10 @@ public class HeroTests
         Play();
         Sim.Run(1, "M");
         Near(Vector3.zero, GameObject.Find("Mine(Clone)").transform.position);
-        Assert.True(H.mine.isOnCooldown && Printed("mineSpawn"));
+        Assert.True(H.mine.isOnCooldown && Sim.Printed("mineSpawn"));
         Place(new Vector3(0, 1, -8));
         Sim.Run(40, Hand(0, 0.5f, 0));
-        Assert.True(Printed("mineTrigger") && Printed("explosion"));
+        Assert.True(Sim.Printed("mineTrigger") && Sim.Printed("explosion"));
         Assert.Null(GameObject.Find("Mine(Clone)"));
     }
 
@@ -194,7 +192,7 @@ public class HeroTests
         InputManager.Instance.psController.moveHorizontalAxis = "Unplugged";
         Sim.Run(1);
         Sim.Run(2, "I");
-        Assert.True(Printed("warning: Input error in ControllerInput_PS4"));
+        Assert.True(Sim.Printed("warning: Input error in ControllerInput_PS4"));
     }
 
     [Fact]
@@ -225,7 +223,7 @@ public class HeroTests
         Sim.Run(120);
         Near(Respawn, P);
         Assert.True(H.gameplayControlsDisabled && !H.canTakeDamage && !H.rb.useGravity && !H.capsuleCollider.enabled);
-        Assert.True(H.respawnBubble.activeSelf && H.aura.activeSelf && Printed("outOfBoundsExplosion") && Printed("respawn"));
+        Assert.True(H.respawnBubble.activeSelf && H.aura.activeSelf && Sim.Printed("outOfBoundsExplosion") && Sim.Printed("respawn"));
         Sim.Run(60);
         Assert.True(!H.gameplayControlsDisabled && H.currentState == S.Grounded);
         H.TakeDamage(10);

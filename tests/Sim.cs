@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,4 +15,7 @@ public static class Sim
     }
 
     public static void Run(int frames, params string[] tokens) { InputScript.Run(frames, tokens); }
+
+    /// <summary>Whether a line containing the text was printed since the scene started.</summary>
+    public static bool Printed(string text) { return Loop.lines.Any(l => l.Contains(text)); }
 }
