@@ -85,6 +85,7 @@ public static partial class Scene
         GameObject chargeBar = Obj("HeroChargeUI", heroUI ? heroUI.transform : null);
         chargeBar.AddComponent<Image>();
         hero.attack.chargeUI = chargeBar.AddComponent<HeroChargeUI>();
+        hero.dash.cooldownMeter = GameObject.Find("DashCooldownMeter").GetComponent<UI_AbilityCooldown>();
 
         // The pads' axes, set up as the project's input settings would have them.
         foreach (ControllerInput pad in new ControllerInput[] { InputManager.Instance.psController, InputManager.Instance.xboxController, InputManager.Instance.otherController })

@@ -65,7 +65,7 @@ public class EffectPool : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays at the hero's feet, turned the way the hero faces.
+    /// Plays at the hero's position, turned the way the hero faces.
     /// </summary>
     public void PlayEffect(Hero hero)
     {

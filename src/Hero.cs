@@ -317,6 +317,7 @@ public class Hero : MonoBehaviour
         capsuleCollider.enabled = false;
         gameplayControlsDisabled = true;
         canTakeDamage = false;
+        jump.ResetJumps(this);
 
         Singleton<EffectPoolManager>.Instance.heroEffects.respawn.PlayEffect(this);
         heroAnimatorController.StartTeleport();

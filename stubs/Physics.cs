@@ -161,6 +161,7 @@ namespace UnityEngine
         public const int AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         const float contactSkin = 0.01f;
+        const float friction = 0.6f;
 
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
@@ -245,6 +246,14 @@ namespace UnityEngine
             rb.position += push;
             Vector3 v = rb.velocity;
             if (v[axis] * sign < 0) v[axis] = 0;
+            // Resting on top under gravity: plain sliding friction slows the horizontal speed to a stop.
+            if (axis == 1 && sign > 0 && rb.useGravity)
+            {
+                Vector3 slide = new Vector3(v.x, 0, v.z);
+                float drop = friction * -gravity.y * Time.fixedDeltaTime;
+                slide = slide.magnitude > drop ? slide - slide.normalized * drop : Vector3.zero;
+                v = new Vector3(slide.x, v.y, slide.z);
+            }
             rb.velocity = v;
         }
 

@@ -65,7 +65,7 @@ public class BossTests
         Assert.Equal(70, HeroNow.currentHealth, 3);
         Assert.True(Sim.Printed("handSwingHit(Clone) play"));
         Assert.Equal(1, GameObject.Find("Controller (left)").GetComponent<VRTK.VRTK_ControllerActions>().pulseCount);
-        Assert.True(HeroNow.GetComponent<Rigidbody>().velocity.x < -5);
+        Assert.True(HeroNow.GetComponent<Rigidbody>().velocity.x < -3);
         float health = HeroNow.currentHealth;
         // Swung straight back through the hero, the swipe is still on cooldown.
         Swing(1, new Vector3(4, 1, 16), new Vector3(-4, 1, 16), 0.25f, 1);

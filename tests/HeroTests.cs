@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using S = Hero.E_State;
 
@@ -240,6 +241,46 @@ public class HeroTests
         Assert.Equal(H.maxHealth, H.currentHealth);
         Near(Respawn, P);
         Assert.True(H.gameplayControlsDisabled);
+    }
+
+    [Fact]
+    public void ARespawnedHeroHasBothJumpsAgain()
+    {
+        Play();
+        Sim.Run(1, "Space");
+        Sim.Run(15);
+        Sim.Run(1, "Space");
+        Place(new Vector3(40, 1, 0), S.Falling);
+        Sim.Run(200);
+        Sim.Run(1, "Space");
+        Sim.Run(15);
+        Sim.Run(1, "Space");
+        Assert.Equal(15f, H.rb.velocity.y, 1);
+    }
+
+    [Fact]
+    public void KEmptiesTheDashMeterWhichRefillsOverTheCooldown()
+    {
+        Play();
+        Image meter = GameObject.Find("DashCooldownMeter").GetComponent<Image>();
+        Sim.Run(3, "W");
+        Sim.Run(1, "W", "K");
+        Sim.Run(4);
+        Assert.True(meter.fillAmount < 0.1f);
+        Sim.Run((int)(H.dash.cooldown / Time.deltaTime) + 2);
+        Assert.Equal(1f, meter.fillAmount);
+    }
+
+    [Fact]
+    public void AHeroPushedByAMineStopsOnTheGround()
+    {
+        Play();
+        Sim.Run(1, "M");
+        // Out of the mine's knockback, in its blast: pushed along the ground, the friction stops it.
+        Place(new Vector3(0, 1, -4));
+        Sim.Run(200, Hand(0, 0.5f, 0));
+        Assert.True(Sim.Printed("explosion") && H.currentState == S.Grounded);
+        Assert.True(H.rb.velocity.magnitude < 0.01f && P.z > -10, P.ToString());
     }
 
     [Fact]
