@@ -166,6 +166,7 @@ public class BossManager : Singleton<BossManager> {
         float healthPercentage = Mathf.Clamp(currentHealth / totalMaxHealth, 0, 1);
         Singleton<GameManager>.Instance.bossHealthUI.UpdateHealth(healthPercentage);
         Singleton<GameManager>.Instance.bossHealthIndicator.UpdateHealth(healthPercentage);
+        Singleton<AudioManager>.Instance.UpdateBossHealth(healthPercentage);
     }
 
     public void TakeDamage(float amount)

@@ -32,13 +32,13 @@ public class Boss_Grab : Ability
     }
 
     /// <summary>
-    /// Throws what is held with the hand's velocity and switches the swipe off for a moment.
+    /// Throws what this hand still holds with the hand's velocity and switches the swipe off for a moment.
     /// </summary>
     public void Release()
     {
         if (grabbed != null)
         {
-            grabbed.Release(hand.TrueVelocity());
+            grabbed.Release(grabCollider.transform, hand.TrueVelocity());
             grabbed = null;
             hand.swipe.active = false;
             hand.StartCoroutine(hand.C_EnableHandCollisionsAfterDuration(swipeOffAfterRelease));

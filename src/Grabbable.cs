@@ -32,11 +32,11 @@ public class Grabbable : MonoBehaviour
     }
 
     /// <summary>
-    /// Only a held hero is let go; the throw velocity becomes its fall.
+    /// Only the holder lets the hero go; the throw velocity becomes its fall.
     /// </summary>
-    public void Release(Vector3 throwVelocity)
+    public void Release(Transform from, Vector3 throwVelocity)
     {
-        if (holder == null)
+        if (holder == null || holder != from)
         {
             return;
         }

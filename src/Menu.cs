@@ -61,13 +61,16 @@ public class Menu : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Opens only while no other menu is open: the main and game-over menus close by their own buttons.
+    /// </summary>
     public virtual void ToggleMenu()
     {
         if (Singleton<GameManager>.Instance.activeMenu == this)
         {
             CloseMenu();
         }
-        else
+        else if (Singleton<GameManager>.Instance.activeMenu == null)
         {
             OpenMenu();
         }

@@ -173,10 +173,11 @@ public class AITests
 
         // Grabbed and dropped onto the boss's body: still waiting until it is off the boss.
         Grabbable grabbable = Hero.GetComponent<Grabbable>();
-        grabbable.GetGrabbed(GameObject.Find("BossBody").transform);
+        Transform body = GameObject.Find("BossBody").transform;
+        grabbable.GetGrabbed(body);
         Sim.Run(2);
         Assert.True(Get<bool>(HeroAI, "isGrabbed"));
-        grabbable.Release(Vector3.zero);
+        grabbable.Release(body, Vector3.zero);
         Hero.transform.position = new Vector3(0, 7.1f, 16);
         Sim.Run(20);
         Assert.True(Get<bool>(HeroAI, "isGrabbed"));

@@ -126,6 +126,23 @@ public class BossTests
     }
 
     [Fact]
+    public void AHandLetsGoOnlyOfTheHeroItHolds()
+    {
+        StartInGameplay();
+        Vector3 hero = new Vector3(0, 1.2f, 15.6f);
+        Swing(1, new Vector3(-4, 4, 2), hero, 0.075f);
+        Sim.Run(5, "vr1:trigger=0.9");
+        // The right hand takes the hero over; the left then lets go of nothing.
+        Swing(2, new Vector3(4, 4, 2), hero, 0.075f);
+        Sim.Run(5, "vr2:trigger=0.9");
+        Sim.Run(30, "vr1:trigger=0");
+        Assert.Equal(Hero.E_State.Grabbed, HeroNow.currentState);
+        Assert.False(Left.GetComponentInChildren<Animator>().GetBool("Grab"));
+        Sim.Run(1, "vr2:trigger=0");
+        Assert.Equal(Hero.E_State.Falling, HeroNow.currentState);
+    }
+
+    [Fact]
     public void MenuButtonSetsOffShieldBurstOncePerCooldown()
     {
         StartInGameplay();

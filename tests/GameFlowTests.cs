@@ -74,10 +74,28 @@ public class GameFlowTests
         // W from the first button wraps to the last: Restart.
         Sim.Run(1, "P"); Sim.Run(1); Sim.Run(1, "W"); Sim.Run(1); Sim.Run(1, "Space");
         Assert.Equal(1f, GM.bossHealthUI.healthBar.fillAmount);
+        Assert.Equal(1f, AudioManager.Instance.music.pitch);
         Assert.Equal(Color.cyan, Shell(GM.bossHealthIndicator, 0).material.GetColor("_RimColor"));
         Assert.Null(GM.activeMenu);
         Assert.Equal(GameManager.E_State.Gameplay, GM.heroGamestate);
         Assert.False(GameObject.Find("MainMenu"));
+    }
+
+    [Fact]
+    public void PKeepsTheMainAndGameOverMenusButAGameOverReplacesThePause()
+    {
+        Sim.Start();
+        Sim.Run(2);
+        Sim.Run(1, "P");
+        Assert.IsType<MainMenu>(GM.activeMenu);
+        Sim.Run(1); Sim.Run(1, "Space");
+        Sim.Run(1); Sim.Run(1, "P");
+        Assert.Same(GM.heroPauseMenu, GM.activeMenu);
+        GM.hero.TakeDamage(GM.hero.maxHealth);
+        Assert.Same(GM.gameOverMenu, GM.activeMenu);
+        Assert.False(GM.heroPauseMenu.panel.activeSelf);
+        Sim.Run(1); Sim.Run(1, "P");
+        Assert.Same(GM.gameOverMenu, GM.activeMenu);
     }
 
     [Theory]
