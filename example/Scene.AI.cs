@@ -6,9 +6,10 @@ public static partial class Scene
 {
     /// <summary>
     /// The hero AI's world: the AI manager (on when ai), the hero's NavMeshAgent and HeroAI, the
-    /// JumpLinkManager, waypoints (three safe: two on the ground, one on a thin platform; one on
-    /// the hero's raised platform and one in the air), a pillar beside the safe route, and a raised platform with
-    /// a JumpPoint_Generator. Runs after BuildHero and BuildBoss: the hero and the attack zone exist.
+    /// JumpLinkManager, waypoints (four safe: two on the ground, one on a thin platform, one on the
+    /// raised platform; one on the hero's raised platform and one in the air), a pillar beside the safe route, and a
+    /// raised platform with a JumpPoint_Generator and an off-mesh link up onto it. Runs after BuildHero and BuildBoss:
+    /// the hero and the attack zone exist.
     /// </summary>
     static void BuildAI(bool ai)
     {
@@ -33,17 +34,22 @@ public static partial class Scene
         // its pieces and, when they glide back, onto the ground.
         Breakable(Box("AILowPlatform", new Vector3(-12, 0.05f, -8), new Vector3(6, 0.1f, 6), "Platform")).gameObject.AddComponent<Platform>();
 
-        // A raised platform at the ground's west edge: its generator lays jump links round it, with
-        // end links only where the rays find ground (none off the west side).
-        GameObject high = Breakable(Box("AIHighPlatform", new Vector3(-26, 3, 10), new Vector3(6, 0.5f, 6), "Platform")).gameObject;
+        // A raised platform standing on the ground at its west edge: its generator lays jump links
+        // round it, with end links only where the rays find ground (none off the west side). An
+        // off-mesh link leads from the ground east of it up onto its top.
+        GameObject high = Breakable(Box("AIHighPlatform", new Vector3(-26, 1.5f, 10), new Vector3(6, 3, 6), "Platform")).gameObject;
         high.AddComponent<Platform>();
         SetAIField(high.AddComponent<JumpPoint_Generator>(), "scale", high.transform.localScale);
+        OffMeshLink link = Obj("OffMeshLink").AddComponent<OffMeshLink>();
+        link.startTransform = Obj("LinkStart", link.transform, new Vector3(-20, 0, 10)).transform;
+        link.endTransform = Obj("LinkEnd", link.transform, new Vector3(-24.5f, 3, 10)).transform;
 
         // Above the hero's start a waypoint looks 2 units down for its platform, or marks itself
         // in the air.
         AIWaypoint("WaypointLowPlatform", new Vector3(-12, 1.5f, -8), true);
         AIWaypoint("WaypointRight", new Vector3(10, 1.5f, -8), true);
         AIWaypoint("WaypointBack", new Vector3(0, 1.5f, -14), true);
+        AIWaypoint("WaypointHighPlatform", new Vector3(-26, 4.5f, 10), true);
         AIWaypoint("WaypointRaisedPlatform", new Vector3(8, 4, 4), false);
         AIWaypoint("WaypointAir", new Vector3(0, 10, -8), false);
 

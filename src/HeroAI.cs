@@ -429,6 +429,7 @@ public class HeroAI : AI {
 
     private void resetHeroVari() {
         isJumping_Attack = false;  hasAttack = false;
+        attack.reset(); jump.reset();
         foundNewPoint = false;
         _agent.enabled = true;
         _agent.updatePosition = true;
@@ -567,6 +568,7 @@ public class HeroAI : AI {
                 foundNewPoint = false;
                 _agent.enabled = true;
                 currentState = AI_STATE.Idle;
+                attack.reset(); jump.reset();
             }
         } else {
             Pillar pillar = col.gameObject.GetComponent<Pillar>();

@@ -246,10 +246,9 @@ public class HeroAI_Attack : AI {
                 }
             }
         } else {
+            // Wherever the dive or the jump lands, the boss included, the AI plays on from there.
             if (_hero.currentState == Hero.E_State.Grounded) {
-                if (_hero.IsOnSomethingNoBoss(AI.heroAi.distToGround)) {
-                    AI.heroAi.tryReset();
-                }
+                AI.heroAi.tryReset();
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's navigation (Unity 5.4: NavMeshAgent & co. in UnityEngine): agents walk straight in XZ, no navmesh is baked.
+// Stand-in for the Unity engine's navigation (Unity 5.4: NavMeshAgent & co. in UnityEngine): agents walk straight in XZ (to a link's start first when the destination is on its far side), no navmesh is baked.
 namespace UnityEngine
 {
     public sealed class NavMeshAgent : Behaviour
@@ -18,7 +18,8 @@ namespace UnityEngine
         public bool hasPath { get { return pathSet; } }
         // Paths are found at once here, never pending; the path is one straight leg to the destination.
         public bool pathPending { get { return false; } }
-        public Vector3 steeringTarget { get { return destination; } }
+        // A path that needs a link steers to the link's start first.
+        public Vector3 steeringTarget { get { OffMeshLink l = Route(); return l != null ? l.startTransform.position : destination; } }
         public Vector3 pathEndPosition { get { return destination; } }
         public void ResetPath() { pathSet = false; vel = Vector3.zero; }
 
@@ -69,10 +70,11 @@ namespace UnityEngine
             Vector3 pos = nextPosition;
             if (!pathSet || isOnOffMeshLink || remainingDistance <= 0f || EnterLink(pos)) { vel = Vector3.zero; return; }
 
-            Vector3 flat = scripted ? new Vector3(vel.x, 0f, vel.z) : new Vector3(dest.x - pos.x, 0f, dest.z - pos.z);
+            Vector3 target = steeringTarget;
+            Vector3 flat = scripted ? new Vector3(vel.x, 0f, vel.z) : new Vector3(target.x - pos.x, 0f, target.z - pos.z);
             Vector3 v = flat.normalized * (scripted ? vel.magnitude : speed);
-            float step = v.magnitude * Time.deltaTime, dist = FlatDistance(pos, dest);
-            Vector3 next = step >= dist ? new Vector3(dest.x, pos.y, dest.z) : pos + v * Time.deltaTime;
+            float step = v.magnitude * Time.deltaTime, dist = FlatDistance(pos, target);
+            Vector3 next = step >= dist ? new Vector3(target.x, pos.y, target.z) : pos + v * Time.deltaTime;
             PlaceXZ(next);
             if (updateRotation && followTransform && v.sqrMagnitude > 0f) transform.rotation = Quaternion.LookRotation(v);
             vel = FlatDistance(next, dest) > Mathf.Max(stoppingDistance, Arrived) ? v : Vector3.zero;
@@ -83,7 +85,7 @@ namespace UnityEngine
         {
             foreach (OffMeshLink l in FindObjectsOfType<OffMeshLink>())
             {
-                if (!l.activated || !l.enabled || !l.gameObject.activeInHierarchy || l.startTransform == null || l.endTransform == null) continue;
+                if (!Usable(l)) continue;
                 Vector3 start = l.startTransform.position, end = l.endTransform.position;
                 if (FlatDistance(pos, start) > radius || FlatDistance(dest, end) >= FlatDistance(dest, start)) continue;
                 link = new OffMeshLinkData { endPos = end, offMeshLink = l };
@@ -92,6 +94,27 @@ namespace UnityEngine
                 return true;
             }
             return false;
+        }
+
+        static bool Usable(OffMeshLink l)
+        {
+            return l.activated && l.enabled && l.gameObject.activeInHierarchy && l.startTransform != null && l.endTransform != null;
+        }
+
+        // A point is on a link's end side when it lies nearer the end than the start, across and in height.
+        static bool EndSide(Vector3 p, OffMeshLink l)
+        {
+            Vector3 start = l.startTransform.position, end = l.endTransform.position;
+            return FlatDistance(p, end) < FlatDistance(p, start) && Mathf.Abs(p.y - end.y) < Mathf.Abs(p.y - start.y);
+        }
+
+        // The link a path from the start side to a destination on the end side goes through, if any.
+        OffMeshLink Route()
+        {
+            if (!pathSet) return null;
+            foreach (OffMeshLink l in FindObjectsOfType<OffMeshLink>())
+                if (Usable(l) && EndSide(dest, l) && !EndSide(nextPosition, l)) return l;
+            return null;
         }
     }
 

@@ -92,7 +92,18 @@ public class AITests
     [InlineData(HeroAI_Attack.AI_ATTACK_STATE.Dive)]
     public void AttackWalksToPartDamagesItThenGoesIdle(HeroAI_Attack.AI_ATTACK_STATE kind)
     {
-        // The attack kind is rolled with the part: the first seed that rolls this kind.
+        StartAttack(kind);
+        Assert.Contains(HeroAI_AttackZone.instance._validParts, p => FlatDistance(p.transform.position, Agent.destination) < 4);
+        float health = BossHealth;
+        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 600));
+        Sim.Run(5); // the swing's trigger meets the part on the next frames
+        Assert.True(BossHealth < health, "boss health " + BossHealth);
+        Assert.Equal(0, Loop.errors);
+    }
+
+    /// <summary>The attack kind is rolled with the part: starts with the first seed that rolls this kind.</summary>
+    static HeroAI_Attack StartAttack(HeroAI_Attack.AI_ATTACK_STATE kind)
+    {
         HeroAI_Attack attack = null;
         for (int seed = 1; attack == null || attack._currAttackState != kind; seed++)
         {
@@ -101,11 +112,54 @@ public class AITests
             attack = HeroAI._attack;
             Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
         }
-        Assert.Contains(HeroAI_AttackZone.instance._validParts, p => FlatDistance(p.transform.position, Agent.destination) < 4);
-        float health = BossHealth;
-        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 600));
-        Sim.Run(5); // the swing's trigger meets the part on the next frames
-        Assert.True(BossHealth < health, "boss health " + BossHealth);
+        return attack;
+    }
+
+    [Fact]
+    public void AKnockbackOrTheEndOfAFallDropsTheAttackUnderWay()
+    {
+        HeroAI_Attack attack = StartAttack(HeroAI_Attack.AI_ATTACK_STATE.Normal);
+        Hero.Knockback(new Vector3(0, 8, -4));
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isKnockBack"), 200));
+        Assert.False(Get<bool>(attack, "aq"));
+
+        Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
+        Set(HeroAI, "isFalling", true);
+        Agent.enabled = false;
+        Hero.transform.position += Vector3.up * 2;
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isFalling"), 60));
+        Assert.False(Get<bool>(attack, "aq"));
+    }
+
+    [Fact]
+    public void ADiveAttackThatLandsOnTheBossPlaysOnFromThere()
+    {
+        HeroAI_Attack attack = StartAttack(HeroAI_Attack.AI_ATTACK_STATE.Dive);
+        // Jumped at the body, landed on top of it without a dive.
+        Set(attack, "hasAttack", true);
+        Agent.enabled = false;
+        Hero.transform.position = new Vector3(0, 7.1f, 16);
+        Assert.True(RunUntil(() => !Get<bool>(attack, "aq"), 60));
+        Assert.True(Agent.enabled);
+        Assert.Equal(HeroAI.AI_STATE.Idle, State);
+    }
+
+    [Fact]
+    public void TheAIJumpsTheOffMeshLinkOntoTheRaisedPlatformAndLeavesIt()
+    {
+        Start(0, 100, 0);
+        OnlySafe("WaypointHighPlatform");
+        Assert.True(RunUntil(() => Agent.isOnOffMeshLink, 300));
+        Assert.True(RunUntil(() => Hero.currentState == Hero.E_State.Jumping, 2));
+        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 300));
+        Assert.False(Agent.isOnOffMeshLink);
+        Assert.InRange(Hero.transform.position.y, 3.95f, 4.05f);
+        Assert.Same(GameObject.Find("AIHighPlatform").GetComponent<Platform>(), GameObject.Find("WaypointHighPlatform").GetComponent<Waypoint>()._platform);
+
+        OnlySafe("WaypointRight");
+        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Move, 2));
+        Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 400));
+        Assert.InRange(Hero.transform.position.y, 0.95f, 1.05f);
         Assert.Equal(0, Loop.errors);
     }
 

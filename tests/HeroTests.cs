@@ -318,5 +318,9 @@ public class HeroTests
         Assert.True(H.currentState == S.Grounded && !H.IsOnSomethingNoBoss(0.1f));
         Sim.Run(30, "S");
         Assert.NotEqual(S.Grounded, H.currentState);
+        // Left on the boss's edge with its centre past it, the hero slips off to the ground.
+        Place(new Vector3(-2.3f, 7, 14.9f), S.Falling);
+        Sim.Run(100);
+        Assert.True(H.currentState == S.Grounded && P.y < 1.1f, P.ToString());
     }
 }
