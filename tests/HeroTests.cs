@@ -49,9 +49,7 @@ public class HeroTests
     public void SpaceJumpsTwiceNotThreeTimesAndHoldingRisesHigher()
     {
         Play();
-        Sim.Run(1, "Space");
-        Sim.Run(15);
-        Sim.Run(1, "Space");
+        JumpTwice();
         Assert.Equal(15f, H.rb.velocity.y, 1);
         Sim.Run(15);
         float vy = H.rb.velocity.y;
@@ -62,6 +60,8 @@ public class HeroTests
         Assert.Equal(2, H.jump.remainingAmount);
         Assert.True(Peak("Space") > Peak());
     }
+
+    static void JumpTwice() { Sim.Run(1, "Space"); Sim.Run(15); Sim.Run(1, "Space"); }
 
     static float Peak(params string[] tokens)
     {
@@ -247,14 +247,10 @@ public class HeroTests
     public void ARespawnedHeroHasBothJumpsAgain()
     {
         Play();
-        Sim.Run(1, "Space");
-        Sim.Run(15);
-        Sim.Run(1, "Space");
+        JumpTwice();
         Place(new Vector3(40, 1, 0), S.Falling);
         Sim.Run(200);
-        Sim.Run(1, "Space");
-        Sim.Run(15);
-        Sim.Run(1, "Space");
+        JumpTwice();
         Assert.Equal(15f, H.rb.velocity.y, 1);
     }
 
