@@ -253,7 +253,8 @@ namespace UnityEngine
                 float drop = friction * -gravity.y * Time.fixedDeltaTime;
                 slide = slide.magnitude > drop ? slide - slide.normalized * drop : Vector3.zero;
                 // With its centre past the top's edge, the body's round bottom slides off outward.
-                Vector3 c = mine.center, past = new Vector3(c.x - Mathf.Clamp(c.x, other.min.x, other.max.x), 0, c.z - Mathf.Clamp(c.z, other.min.z, other.max.z));
+                Vector3 past = mine.center - other.ClosestPoint(mine.center);
+                past.y = 0;
                 slide += past.normalized * -gravity.y * Time.fixedDeltaTime;
                 v = new Vector3(slide.x, v.y, slide.z);
             }
