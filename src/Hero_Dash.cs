@@ -133,6 +133,8 @@ public class Hero_Dash : Ability
 
         // sets newTeleportPosition = raycast position - the position after the raycast hit something. this decreases the range by the distance traveled before hit.
         RaycastHit[] hits = Physics.RaycastAll(hero.transform.position, direction, range);
+        // RaycastAll gives its hits in no set order, so the nearest blocking hit is found first.
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         foreach (RaycastHit point in hits)
         {
             if (point.transform.CompareTag("Obstacle") || point.transform.CompareTag("Boss") || point.transform.CompareTag("Platform"))

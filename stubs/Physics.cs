@@ -291,12 +291,12 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            RaycastHit[] hits = RaycastAll(origin, direction, maxDistance, layerMask);
+            RaycastHit[] hits = RaycastAll(origin, direction, maxDistance, layerMask).OrderBy(h => h.distance).ToArray();
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
 
-        /// <summary>Hits sorted by distance; a collider the ray starts inside is not hit.</summary>
+        /// <summary>Hits in no set order, as the engine gives them; a collider the ray starts inside is not hit.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
@@ -327,7 +327,7 @@ namespace UnityEngine
                 normal[hitAxis] = -Mathf.Sign(dir[hitAxis]);
                 hits.Add(new RaycastHit { point = origin + dir * tMin, normal = normal, distance = tMin, collider = c });
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.ToArray();
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)

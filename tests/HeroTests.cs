@@ -117,6 +117,18 @@ public class HeroTests
         Sim.Run(1, "W", "K");
         Assert.InRange(P.z, -2.5f, 2.5f);
 
+        // A nearer obstacle made later, so the engine may list it second: the blink stops short of it.
+        GameObject wall = new GameObject("Wall");
+        wall.tag = "Obstacle";
+        wall.transform.position = new Vector3(-8, 1.5f, -1);
+        wall.transform.localScale = new Vector3(3, 3, 0.5f);
+        wall.AddComponent<BoxCollider>();
+        Place(new Vector3(-8, 1, -5));
+        Sim.Run(60);
+        Sim.Run(3, "W");
+        Sim.Run(1, "W", "K");
+        Assert.InRange(P.z, -4.5f, -1.5f);
+
         // A hand between the hero and a free target takes the dash's damage.
         Place(new Vector3(0, 1, 0));
         Sim.Run(60, Hand(0, 1, 4));
