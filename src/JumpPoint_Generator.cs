@@ -144,12 +144,15 @@ public class JumpPoint_Generator : MonoBehaviour
         GameObject ball = new GameObject();
         ball.transform.position = pos;
 
-        // Corners are built axis-aligned, so each point is turned about the platform centre by its
-        // yaw to match a rotated platform.
-        ball.transform.RotateAround(transform.position, transform.up, transform.rotation.eulerAngles.y);
+        // Corners are built axis-aligned, so each start point is turned about the platform centre by
+        // its yaw to match a rotated platform. End points are ray hits, already in world space.
+        if (isStartLink)
+        {
+            ball.transform.RotateAround(transform.position, transform.up, transform.rotation.eulerAngles.y);
+        }
 
         Vector3 mid = transform.position + new Vector3(0, transform.localScale.y * .5f, 0);
-        Vector3 newPos = (pos - mid).normalized;
+        Vector3 newPos = (ball.transform.position - mid).normalized;
 
         // Facing away from the platform's mid-height makes forward point outward, the direction
         // generateEndLink probes in.

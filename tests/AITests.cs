@@ -256,6 +256,28 @@ public class AITests
         Assert.All(endLinks, e => Assert.Equal(0f, e.transform.position.y, 3));
         Assert.Same(starts[0], generator.getStartLink(starts[0].transform.GetChild(0).gameObject));
         Assert.Null(generator.getStartLink(starts[0]));
+
+        // On a platform turned 45 degrees, start points face straight out and end points stay where the rays hit.
+        GameObject turned = new GameObject("TurnedPlatform");
+        turned.transform.position = new Vector3(20, 1.5f, 25);
+        turned.transform.localScale = new Vector3(6, 3, 6);
+        turned.transform.rotation = Quaternion.Euler(0, 45, 0);
+        generator = turned.AddComponent<JumpPoint_Generator>();
+        Set(generator, "scale", turned.transform.localScale);
+        Sim.Run(1);
+        Assert.NotEmpty(generator.getEndLink());
+        foreach (GameObject start in generator.getStartLink())
+        {
+            Vector3 outward = start.transform.position - turned.transform.position;
+            outward.y = 0;
+            Assert.True(Vector3.Dot(outward.normalized, start.transform.forward) > 0.999f, start.transform.forward + " at " + start.transform.position);
+            foreach (Transform end in start.transform)
+            {
+                Vector3 probe = end.position - start.transform.position;
+                probe.y = 0;
+                Assert.True(Vector3.Dot(probe.normalized, start.transform.forward) > 0.999f, end.position + " off " + start.transform.position);
+            }
+        }
     }
 
     [Fact]
