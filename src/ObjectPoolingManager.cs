@@ -13,10 +13,9 @@ public class ObjectPoolingManager : MonoBehaviour
     public int subsequentObjCount = 10;
 
     /// <summary>
-    /// The list is static, so every pool manager shares it and its contents outlive any one
-    /// manager.
+    /// Each pool manager keeps its own list, holding only its own children.
     /// </summary>
-    private static List<GameObject> ObjList = new List<GameObject>();
+    private List<GameObject> ObjList = new List<GameObject>();
 
     void Awake()
     {
@@ -54,9 +53,10 @@ public class ObjectPoolingManager : MonoBehaviour
 
     public void resetGameObject(GameObject go)
     {
-        // Reparents and deactivates the object without adding it back to the list.
+        // Reparents and deactivates the object and adds it back to the list for reuse.
         go.transform.parent = transform;
         go.SetActive(false);
+        ObjList.Add(go);
     }
 
     GameObject GenerateNewGO()

@@ -239,6 +239,18 @@ public class ComponentTests : System.IDisposable
         taken[0].transform.parent = null;
         pool.resetGameObject(taken[0]);
         Assert.True(taken[0].transform.parent == host.transform && !taken[0].activeSelf);
+        // The returned object is handed out again after the two still free.
+        pool.getGameObject(); pool.getGameObject();
+        Assert.Same(taken[0], pool.getGameObject());
+        Assert.Equal(5, host.transform.childCount);
+
+        // A pool made after this one is gone, with an object still free, hands out live objects of its own.
+        pool.resetGameObject(taken[0]);
+        Object.Destroy(host);
+        Loop.Frame();
+        GameObject next = new GameObject("NextPool");
+        next.AddComponent<ObjectPoolingManager>();
+        Assert.True(next.GetComponent<ObjectPoolingManager>().getGameObject().transform.parent == next.transform);
     }
 
     [Fact]
