@@ -21,8 +21,7 @@ public class Trajectory : MonoBehaviour
 
 
     /// <summary>
-    /// Moves Projectile, not ObjToMove, along a ballistic arc toward Target. The callback is stored
-    /// but is never invoked here.
+    /// Moves ObjToMove along a ballistic arc toward Target and calls the callback when it arrives.
     /// </summary>
     void Awake()
     {
@@ -39,7 +38,7 @@ public class Trajectory : MonoBehaviour
     IEnumerator SimulateProjectile()
     {
         // Calculate distance to Target
-        float target_Distance = Vector3.Distance(Projectile.position, Target);
+        float target_Distance = Vector3.Distance(ObjToMove.position, Target);
 
         // Calculate the velocity needed to throw the object to the Target at specified angle.
         float projectile_Velocity = target_Distance / (Mathf.Sin(2 * firingAngle * Mathf.Deg2Rad) / gravity);
@@ -52,7 +51,7 @@ public class Trajectory : MonoBehaviour
         float flightDuration = target_Distance / Vx;
 
         // Rotate projectile to face the Target.
-        Projectile.rotation = Quaternion.LookRotation(Target - Projectile.position);
+        ObjToMove.rotation = Quaternion.LookRotation(Target - ObjToMove.position);
 
         float elapse_time = 0;
 
@@ -60,12 +59,13 @@ public class Trajectory : MonoBehaviour
         {
             // Translate works in local space, so Z is forward toward Target and Y is up relative
             // to the projectile's own facing. Vertical speed falls by gravity each second.
-            Projectile.Translate(0, (Vy - (gravity * elapse_time)) * Time.deltaTime, Vx * Time.deltaTime);
+            ObjToMove.Translate(0, (Vy - (gravity * elapse_time)) * Time.deltaTime, Vx * Time.deltaTime);
 
             elapse_time += Time.deltaTime;
 
             yield return null;
         }
+        if (callback != null) callback(true);
         StopCoroutine(SimulateProjectile());
     }
 
@@ -80,9 +80,8 @@ public class Trajectory : MonoBehaviour
         this.callback = callback;
         this.ObjToMove = ObjToMove; 
         this.Target = Target;
-        // StopCoroutine with a new enumerator does not match the running one, so an earlier flight
-        // may keep running alongside the new one.
-        StopCoroutine(SimulateProjectile());
+        // An earlier flight still under way is stopped, so only the new one moves the object.
+        StopAllCoroutines();
         StartCoroutine(SimulateProjectile());
     }
 }

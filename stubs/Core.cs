@@ -250,6 +250,11 @@ namespace UnityEngine
             foreach (Coroutine co in Loop.coroutines) if (co.owner == this && ReferenceEquals(co.routine, routine)) co.done = true;
         }
 
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine co in Loop.coroutines) if (co.owner == this) co.done = true;
+        }
+
 
         public void Invoke(string methodName, float time)
         {

@@ -58,6 +58,18 @@ public class ComponentTests : System.IDisposable
         for (int i = 0; i < 90; i++) { Loop.Frame(); peak = Mathf.Max(peak, trajectory.Projectile.position.y); }
         Assert.InRange(peak, 2.3f, 2.8f); // v² sin²45 / 2g = 2.5
         Near(new Vector3(10, 0, 0), trajectory.Projectile.position, 0.4f);
+
+        // Started again mid-flight with another object: that object flies, the earlier flight stops, the callback comes once.
+        trajectory.startTrajectory(trajectory.Projectile, new Vector3(20, 0, 0));
+        Sim.Run(10);
+        Vector3 stopped = trajectory.Projectile.position;
+        Transform other = new GameObject("Other").transform;
+        int arrived = 0;
+        trajectory.startTrajectory(other, new Vector3(-10, 0, 0), done => arrived++);
+        Sim.Run(90);
+        Assert.Equal(stopped, trajectory.Projectile.position);
+        Near(new Vector3(-10, 0, 0), other.position, 0.4f);
+        Assert.Equal(1, arrived);
     }
 
     [Fact]
