@@ -428,7 +428,7 @@ public class HeroAI : AI {
     }
 
     private void resetHeroVari() {
-        isJumping_Attack = false;  hasAttack = false;
+        isJumping_Attack = false;  hasAttack = false;  isJumping = false;
         attack.reset(); jump.reset();
         foundNewPoint = false;
         _agent.enabled = true;

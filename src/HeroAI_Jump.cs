@@ -34,6 +34,7 @@ public class HeroAI_Jump : AI {
     public override void setToJump(Vector3 posToJumpTo) {
         _hero.currentState = Hero.E_State.Jumping;
         _hero.rb.velocity = getJumpForce(_hero.transform.position, posToJumpTo);
+        isJumping = true;
     }
 
     public override void resetJump() {

@@ -151,6 +151,11 @@ public class AITests
         OnlySafe("WaypointHighPlatform");
         Assert.True(RunUntil(() => Agent.isOnOffMeshLink, 300));
         Assert.True(RunUntil(() => Hero.currentState == Hero.E_State.Jumping, 2));
+        // Knocked back mid-jump, the AI jumps the link again instead of being put across it.
+        Hero.Knockback(new Vector3(6, 8, 0));
+        Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isKnockBack"), 200));
+        Assert.True(RunUntil(() => Agent.isOnOffMeshLink, 300));
+        Assert.True(RunUntil(() => Hero.currentState == Hero.E_State.Jumping, 2));
         Assert.True(RunUntil(() => State == HeroAI.AI_STATE.Idle, 300));
         Assert.False(Agent.isOnOffMeshLink);
         Assert.InRange(Hero.transform.position.y, 3.95f, 4.05f);
