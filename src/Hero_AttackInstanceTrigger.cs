@@ -33,7 +33,7 @@ public class Hero_AttackInstanceTrigger : MonoBehaviour
 
         Vector3 hitPosition = GetHitPosition();
         Vector3 heroPos = Singleton<GameManager>.Instance.hero.transform.position + Vector3.up * heroPositionOffsetY;
-        Vector3 dirNorm = (heroPos.normalized - hitPosition.normalized);
+        Vector3 dirNorm = (heroPos - hitPosition).normalized;
         Quaternion hitRotation = Quaternion.LookRotation(dirNorm);
 
         // A full charge plays the charge blast, and anything less plays the normal hit effect.

@@ -84,6 +84,10 @@ public class HeroTests
         Sim.Run(10, "J");
         Sim.Run(30);
         Assert.True(BossHealth < health && Sim.Printed("attackHit") && !Sim.Printed("chargeBlast"));
+        // The hit effect faces from the hit toward a point 3 above the hero.
+        Transform hit = null;
+        foreach (Transform copy in EffectPoolManager.Instance.heroEffects.attackHit.transform) if (copy.gameObject.activeSelf) hit = copy;
+        Assert.True(Vector3.Dot((P + Vector3.up * 3 - hit.position).normalized, hit.forward) > 0.999f, hit.forward.ToString());
 
         health = BossHealth;
         Sim.Run(60, "J");
