@@ -79,9 +79,8 @@ public class SplineMover : MonoBehaviour
                 p2,
                 p3);
 
-            // This aim is a direction between the first and last control points, passed to LookAt
-            // as a world position, so it does not follow the path's tangent.
-            Vector3 aimPos = controlPointsList[0].position - controlPointsList[controlPointsList.Count - 1].position;
+            // Faces the way the current segment runs, from p1 toward p2.
+            Vector3 aimPos = targetObject.transform.position + (p2 - p1);
             targetObject.transform.LookAt(aimPos);
         }
     }

@@ -30,7 +30,7 @@ public class ComponentTests : System.IDisposable
     {
         Transform rider = Spline(true).targetObject.transform;
         var xs = new List<float>();
-        for (int i = 0; i < 40; i++) { Loop.Frame(); xs.Add(rider.position.x); Near(new Vector3(rider.position.x, 0, 0), rider.position); }
+        for (int i = 0; i < 40; i++) { Loop.Frame(); xs.Add(rider.position.x); Near(new Vector3(rider.position.x, 0, 0), rider.position); Near(Vector3.right, rider.forward); }
         int wrap = Enumerable.Range(1, xs.Count - 1).First(i => xs[i] < xs[i - 1]);
         Assert.True(xs[wrap - 1] > 3.7f && xs.Take(wrap).All(x => x > 1f && x < 4f));
         Assert.Equal(1f, xs[wrap], 3);
