@@ -20,10 +20,9 @@ public class Hero_AnimationController : MonoBehaviour {
         }
         set
         {
-            // The state is stored before the switch runs, so the handlers below read the new value
-            // through CurrentState.
-            currentState = value;
-            switch (currentState)
+            // The state is stored after the switch runs, so HeroStartKnockBack reads the state the
+            // hero was knocked out of through CurrentState.
+            switch (value)
             {
                 case Hero.E_State.Grounded:
                     HeroGrounded();
@@ -49,6 +48,7 @@ public class Hero_AnimationController : MonoBehaviour {
                 default:
                     break;
             }
+            currentState = value;
         }
     }
 

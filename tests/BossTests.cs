@@ -66,6 +66,8 @@ public class BossTests
         Assert.True(Sim.Printed("handSwingHit(Clone) play"));
         Assert.Equal(1, GameObject.Find("Controller (left)").GetComponent<VRTK.VRTK_ControllerActions>().pulseCount);
         Assert.True(HeroNow.GetComponent<Rigidbody>().velocity.x < -3);
+        // Knocked out of standing on the ground, the hero plays the ground knockback.
+        Assert.True(HeroNow.transform.FindChild("HeroModel/HeroModel").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Hero_knockBack"));
         float health = HeroNow.currentHealth;
         // Swung straight back through the hero, the swipe is still on cooldown.
         Swing(1, new Vector3(4, 1, 16), new Vector3(-4, 1, 16), 0.25f, 1);
