@@ -10,18 +10,18 @@ public class Ability{
     public UI_AbilityCooldown cooldownMeter;
     [Tooltip("Cooldown duration after usage")]
     public float cooldown = 1f;
+    private System.Collections.IEnumerator cooldownRoutine;
 
     public virtual void StartCooldown(float delay = 0) {
-        Singleton<Cooldown>.Instance.StartCoroutine(Singleton<Cooldown>.Instance.InitiateCooldown(this, delay));
+        Singleton<Cooldown>.Instance.StartCoroutine(cooldownRoutine = Singleton<Cooldown>.Instance.InitiateCooldown(this, delay));
         if (cooldownMeter) {
             cooldownMeter.StartCooldown(cooldown);
         }
     }
 
     public void Refresh() {
-        // StopCoroutine is given a new enumerator, not the one StartCooldown started, while the
-        // flag is reset right here.
-        Singleton<Cooldown>.Instance.StopCoroutine(Singleton<Cooldown>.Instance.InitiateCooldown(this, 0f));
+        // Stops the cooldown that StartCooldown started last, so it cannot set the flag again.
+        if (cooldownRoutine != null) Singleton<Cooldown>.Instance.StopCoroutine(cooldownRoutine);
         isOnCooldown = false;
     }
 }

@@ -96,9 +96,9 @@ public class BossPart : MonoBehaviour {
 
         if (meshFilter != null)
         {
-            // Reading .mesh gives this renderer its own mesh copy, also in the editor.
-            Vector3 max = transform.TransformPoint(meshFilter.mesh.bounds.max);
-            Vector3 min = transform.TransformPoint(meshFilter.mesh.bounds.min);
+            // The shared mesh is read, so no mesh copy is made, also in the editor.
+            Vector3 max = transform.TransformPoint(meshFilter.sharedMesh.bounds.max);
+            Vector3 min = transform.TransformPoint(meshFilter.sharedMesh.bounds.min);
 
             Gizmos.DrawCube(max, Vector3.one);
             Gizmos.DrawCube(min, Vector3.one);

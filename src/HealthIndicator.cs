@@ -122,12 +122,12 @@ public class HealthIndicator : MonoBehaviour
                 {
                     //Setting the alpha of the spheres
                     particleSystem.startColor = newColor;
-                    // Playback speed 4 marks a partly drained sphere and 5 a popped one. Only
-                    // those values are reset to 1 when the sphere is full, so other speeds are
-                    // left alone.
+                    // Playback speed 4 marks a partly drained sphere and 5 a popped one. A popped
+                    // sphere that refills partway goes to 4; only those values are reset to 1 when
+                    // the sphere is full, so other speeds are left alone.
                     if (alpha < 1)
                     {
-                        if (particleSystem.playbackSpeed == 1)
+                        if (particleSystem.playbackSpeed == 1 || particleSystem.playbackSpeed == 5)
                         {
                             particleSystem.playbackSpeed = 4;
                         }

@@ -120,18 +120,18 @@ public class Hero_AttackInstance : MonoBehaviour
 
         // Random tilt in [-max, max] so consecutive swings differ.
         float newRotationModifierZ = Random.Range(-maxRotationMofidierZ, maxRotationMofidierZ);
-        attackRotation.transform.localEulerAngles = new Vector3(attackRotation.transform.rotation.x, attackRotation.transform.rotation.y, newRotationModifierZ);
+        attackRotation.transform.localEulerAngles = new Vector3(attackRotation.transform.localEulerAngles.x, attackRotation.transform.localEulerAngles.y, newRotationModifierZ);
         // Odd combo steps sweep start→end and even steps sweep end→start, so alternate swings go
         // back and forth.
         if (combo % 2 == 1)
         {
-            lerpStartRotation = new Vector3(transform.rotation.x, startRotationY, transform.rotation.z);
-            lerpEndRotation = new Vector3(transform.rotation.x, endRotationY, transform.rotation.z);
+            lerpStartRotation = new Vector3(transform.localEulerAngles.x, startRotationY, transform.localEulerAngles.z);
+            lerpEndRotation = new Vector3(transform.localEulerAngles.x, endRotationY, transform.localEulerAngles.z);
         }
         else
         {
-            lerpStartRotation = new Vector3(transform.rotation.x, endRotationY, transform.rotation.z);
-            lerpEndRotation = new Vector3(transform.rotation.x, startRotationY, transform.rotation.z);
+            lerpStartRotation = new Vector3(transform.localEulerAngles.x, endRotationY, transform.localEulerAngles.z);
+            lerpEndRotation = new Vector3(transform.localEulerAngles.x, startRotationY, transform.localEulerAngles.z);
         }
         // Reset so each swing can damage once.
         hasHit = false;

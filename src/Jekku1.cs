@@ -41,12 +41,12 @@ public class Jekku1 : MonoBehaviour {
             }
             if (coordinates.x < 0)
             {
-                // Values closer than minDistance are pushed to +minDistance, which also flips a
-                // negative value to the positive side. Z uses twice the distance. With the
-                // defaults, range/2 = 80 is already above 70, so only z (140) can be clamped.
+                // Values closer than minDistance are pushed out to minDistance on their own side.
+                // Z uses twice the distance. With the defaults, range/2 = 80 is already above 70,
+                // so only z (140) can be clamped.
                 if (coordinates.x > -minDistance)
                 {
-                    coordinates.x = minDistance;
+                    coordinates.x = -minDistance;
                 }
             } else if (coordinates.x >= 0)
             {
@@ -59,7 +59,7 @@ public class Jekku1 : MonoBehaviour {
             {
                 if (coordinates.y > -minDistance)
                 {
-                    coordinates.y = minDistance;
+                    coordinates.y = -minDistance;
                 }
             } else if (coordinates.y >= 0)
             {
@@ -72,7 +72,7 @@ public class Jekku1 : MonoBehaviour {
             {
                 if (coordinates.z > -minDistance * 2)
                 {
-                    coordinates.z = minDistance * 2;
+                    coordinates.z = -minDistance * 2;
                 }
             }
             else if (coordinates.z >= 0)

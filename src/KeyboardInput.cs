@@ -174,13 +174,13 @@ public class KeyboardInput : InputType {
     }
 
     /// <summary>
-    /// Only one key per axis is stored as a string: moveForward for moveHorizontal, moveRight for
+    /// Only one key per axis is stored as a string: moveRight for moveHorizontal, moveForward for
     /// moveZ, cameraZoomIn and cameraTurnLeft for the camera.
     /// </summary>
     public override void UpdateKeyNames(ref HeroControls heroControls)
     {
-        heroControls.moveHorizontal = moveForward.ToString();
-        heroControls.moveZ = moveRight.ToString();
+        heroControls.moveHorizontal = moveRight.ToString();
+        heroControls.moveZ = moveForward.ToString();
         heroControls.jump = jump;
         heroControls.attack = attack;
         heroControls.dash = dash;

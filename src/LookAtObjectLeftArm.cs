@@ -15,8 +15,7 @@ public class LookAtObjectLeftArm : MonoBehaviour
 
 	void Start()
 	{
-		// Throws if target is unassigned, although Update checks it for null.
-		lookAt = target.transform;
+		lookAt = target != null ? target.transform : null;
 		originalRotation = transform.rotation;
 	}
 

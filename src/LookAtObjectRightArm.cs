@@ -10,7 +10,7 @@ public class LookAtObjectRightArm : MonoBehaviour
 
 	void Start()
 	{
-		lookAt = target.transform;
+		lookAt = target != null ? target.transform : null;
 		originalRotation = transform.rotation;
 	}
 
