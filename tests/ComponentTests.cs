@@ -261,8 +261,7 @@ public class ComponentTests : System.IDisposable
         Object.Destroy(host);
         Loop.Frame();
         GameObject next = new GameObject("NextPool");
-        next.AddComponent<ObjectPoolingManager>();
-        Assert.True(next.GetComponent<ObjectPoolingManager>().getGameObject().transform.parent == next.transform);
+        Assert.True(next.AddComponent<ObjectPoolingManager>().getGameObject().transform.parent == next.transform);
     }
 
     [Fact]
