@@ -11,7 +11,7 @@ public class AI : MonoBehaviour {
     private static Hero hero;
     private static NavMeshAgent agent;
 
-    protected bool aq; // A target or point has been acquired
+    protected bool hasTarget; // A target or point has been acquired
 
     protected Hero _hero { get { return hero; } set { hero = value; } }
     protected NavMeshAgent _agent { get { return agent; } set { agent = value; } }
@@ -117,6 +117,6 @@ public class AI : MonoBehaviour {
     /// Drops the acquired target or point.
     /// </summary>
     public virtual void reset() {
-        aq = false;
+        hasTarget = false;
     }
 }

@@ -336,9 +336,9 @@ public class HeroAI : AI {
                     // the hero can pass; leaving it switches the obstacle back on and frees the
                     // pillar.
                     if (AABB(pos, topRight, bottomLeft)) {
-                        currPillar._obsatcle.enabled = false;
+                        currPillar._obstacle.enabled = false;
                     } else {
-                        currPillar._obsatcle.enabled = true;
+                        currPillar._obstacle.enabled = true;
                         currPillar = null;
                     }
                 }
@@ -546,8 +546,8 @@ public class HeroAI : AI {
 
     void OnCollisionEnter(Collision col) {        
         if (!isFalling) {
-            FractureLerp brokenP = col.gameObject.GetComponent<FractureLerp>();
-            if (brokenP != null) {
+            FractureLerp brokenPiece = col.gameObject.GetComponent<FractureLerp>();
+            if (brokenPiece != null) {
                 isFalling = true;
                 isJumping = false;
                 _agent.enabled = false;

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Attack behaviour driven through AttackUpdate; aq marks that a target and attack point are
-/// chosen.
+/// Attack behaviour driven through AttackUpdate; hasTarget marks that a target and attack point
+/// are chosen.
 /// </summary>
 public class HeroAI_Attack : AI {
     public enum AI_ATTACK_STATE {
@@ -136,10 +136,10 @@ public class HeroAI_Attack : AI {
     }
 
     /// <summary>
-    /// Clears aq so AttackUpdate picks a new target after any reset.
+    /// Clears hasTarget so AttackUpdate picks a new target after any reset.
     /// </summary>
     public override void reset() {
-        hasAttack = false; isJumping_Attack = false; aq = false;
+        hasAttack = false; isJumping_Attack = false; hasTarget = false;
         isPointGrounded = false;
         currAttackCount = 0; currAttackTimeGap = 0.0f;
     }
@@ -254,10 +254,10 @@ public class HeroAI_Attack : AI {
     }
 
     public void AttackUpdate() {
-        if (!aq) {
+        if (!hasTarget) {
             bool result = isNewPointFound();
             if (result) {
-                aq = true;
+                hasTarget = true;
             }
         } else {
             switch (currAttackState) {

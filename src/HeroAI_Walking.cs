@@ -8,7 +8,7 @@ public class HeroAI_Walking : AI {
     private Pillar currPillar; // Used for when hero is passing through an obstacle
 
     public override void reset() {
-        aq = false; currPillar = null;
+        hasTarget = false; currPillar = null;
     }
 
     public void WalkUpdate() {

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 [RequireComponent(typeof(NavMeshObstacle))]
 public class Pillar : MonoBehaviour {
-    private NavMeshObstacle obsatcle;
+    private NavMeshObstacle obstacle;
 
-    public NavMeshObstacle _obsatcle { get { return obsatcle; } }
+    public NavMeshObstacle _obstacle { get { return obstacle; } }
 
     void Awake() {
-        obsatcle = GetComponent<NavMeshObstacle>();
+        obstacle = GetComponent<NavMeshObstacle>();
     }
 }

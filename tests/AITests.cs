@@ -110,7 +110,7 @@ public class AITests
             Start(0, 0, 100);
             Random.InitState(seed);
             attack = HeroAI._attack;
-            Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
+            Assert.True(RunUntil(() => Get<bool>(attack, "hasTarget"), 5));
         }
         return attack;
     }
@@ -121,14 +121,14 @@ public class AITests
         HeroAI_Attack attack = StartAttack(HeroAI_Attack.AI_ATTACK_STATE.Normal);
         Hero.Knockback(new Vector3(0, 8, -4));
         Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isKnockBack"), 200));
-        Assert.False(Get<bool>(attack, "aq"));
+        Assert.False(Get<bool>(attack, "hasTarget"));
 
-        Assert.True(RunUntil(() => Get<bool>(attack, "aq"), 5));
+        Assert.True(RunUntil(() => Get<bool>(attack, "hasTarget"), 5));
         Set(HeroAI, "isFalling", true);
         Agent.enabled = false;
         Hero.transform.position += Vector3.up * 2;
         Assert.True(RunUntil(() => !Get<bool>(HeroAI, "isFalling"), 60));
-        Assert.False(Get<bool>(attack, "aq"));
+        Assert.False(Get<bool>(attack, "hasTarget"));
     }
 
     [Fact]
@@ -139,7 +139,7 @@ public class AITests
         Set(attack, "hasAttack", true);
         Agent.enabled = false;
         Hero.transform.position = new Vector3(0, 7.1f, 16);
-        Assert.True(RunUntil(() => !Get<bool>(attack, "aq"), 60));
+        Assert.True(RunUntil(() => !Get<bool>(attack, "hasTarget"), 60));
         Assert.True(Agent.enabled);
         Assert.Equal(HeroAI.AI_STATE.Idle, State);
     }
@@ -209,7 +209,7 @@ public class AITests
     {
         Start(0, 100, 0);
         OnlySafe("WaypointBack");
-        NavMeshObstacle obstacle = Object.FindObjectOfType<Pillar>()._obsatcle;
+        NavMeshObstacle obstacle = Object.FindObjectOfType<Pillar>()._obstacle;
         Assert.True(obstacle.enabled);
         Assert.True(RunUntil(() => !obstacle.enabled, 10));
         Assert.InRange(Hero.transform.position.z, -11.5f, 1.5f); // inside the 6.5 square round the pillar
