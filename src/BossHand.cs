@@ -44,10 +44,10 @@ public class BossHand : BossPart
             }
 
             // GRAB WITH TRIGGER
-            Valve.VR.VRControllerState_t testState = SteamVR_Controller.Input(thisControllerIndex).GetState();
+            Valve.VR.VRControllerState_t controllerState = SteamVR_Controller.Input(thisControllerIndex).GetState();
             // Trigger axis past grab.triggerPoint grabs; anything below releases, so Release runs
             // every frame while the trigger is up.
-            if (testState.rAxis1.x > grab.triggerPoint)
+            if (controllerState.rAxis1.x > grab.triggerPoint)
             {
                 grab.TryGrab();
             }
@@ -236,14 +236,14 @@ public class BossHand : BossPart
             return Vector3.zero;
         }
 
-        Vector3 nv = Vector3.zero;
+        Vector3 velocitySum = Vector3.zero;
 
         foreach (Vector3 v in lastVelocities)
         {
-            nv += v;
+            velocitySum += v;
         }
 
-        return nv / lastVelocities.Count;
+        return velocitySum / lastVelocities.Count;
     }
     #endregion
 

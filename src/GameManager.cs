@@ -43,7 +43,7 @@ public class GameManager : Singleton<GameManager>
     void Start()
     {
         // The boss's spheres pop with the boss effect and their flames look at the boss's camera.
-        bossHealthIndicator.Isboss = true;
+        bossHealthIndicator.isBoss = true;
     }
 
     void OnEnable()

@@ -17,11 +17,11 @@ public class GrabCollider : MonoBehaviour
     {
         if (collider.CompareTag("Hero"))
         {
-            Grabbable test = collider.GetComponent<Grabbable>();
+            Grabbable grabbable = collider.GetComponent<Grabbable>();
             // Heroes are listed once each, even if several of their colliders enter.
-            if (test && !hitGrabbables.Contains(test))
+            if (grabbable && !hitGrabbables.Contains(grabbable))
             {
-                hitGrabbables.Add(test);
+                hitGrabbables.Add(grabbable);
             }
         }
     }
@@ -29,10 +29,10 @@ public class GrabCollider : MonoBehaviour
     void OnTriggerExit(Collider collider)
     {
         // No tag check here, so any grabbable leaving is removed if listed.
-        Grabbable test = collider.GetComponent<Grabbable>();
-        if (test && hitGrabbables.Contains(test))
+        Grabbable grabbable = collider.GetComponent<Grabbable>();
+        if (grabbable && hitGrabbables.Contains(grabbable))
         {
-            hitGrabbables.Remove(test);
+            hitGrabbables.Remove(grabbable);
         }
     }
 }

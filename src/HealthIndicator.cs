@@ -14,7 +14,7 @@ public class HealthIndicator : MonoBehaviour
     private float percentagePerSphere;
     private Color? sphereRimColor = null;
     public FlashColor flashColor;
-    internal bool Isboss = false;
+    internal bool isBoss = false;
 
     List<GameObject> healthSpheres = new List<GameObject>();
 
@@ -90,7 +90,7 @@ public class HealthIndicator : MonoBehaviour
                 {
                     healthSphereShells[i].material.SetColor("_RimColor", Color.black);
                     Color newColor = new Color(0, 0, 0, 0);
-                    if (Isboss == true)
+                    if (isBoss == true)
                     {
                         EffectPoolManager.Instance.worldEffects.BossHealthSpherePop.PlayEffect(healthSpheres[i].transform.position);
                     }

@@ -202,9 +202,9 @@ public class Hero_AnimationController : MonoBehaviour {
 		hero_animator.Play(HashID.ChargeSlash);
 	}
 
-    public void PlayTaunt(e_Taunt directioOfTaunt)
+    public void PlayTaunt(e_Taunt directionOfTaunt)
     {
-        switch (directioOfTaunt)
+        switch (directionOfTaunt)
         {
             case e_Taunt.Up:
                 hero_animator.Play(HashID.Up_Taunt);

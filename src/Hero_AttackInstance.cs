@@ -99,7 +99,7 @@ public class Hero_AttackInstance : MonoBehaviour
         }
     }
 
-    public void SetValues(float damage, float chargePercentage, Vector3 attackScale, int combo, float facingAngle, float maxRotationMofidierZ, float startRotationY, float endRotationY)
+    public void SetValues(float damage, float chargePercentage, Vector3 attackScale, int combo, float facingAngle, float maxRotationModifierZ, float startRotationY, float endRotationY)
     {
         this.damage = damage;
         this.chargePercentage = chargePercentage;
@@ -119,7 +119,7 @@ public class Hero_AttackInstance : MonoBehaviour
         }
 
         // Random tilt in [-max, max] so consecutive swings differ.
-        float newRotationModifierZ = Random.Range(-maxRotationMofidierZ, maxRotationMofidierZ);
+        float newRotationModifierZ = Random.Range(-maxRotationModifierZ, maxRotationModifierZ);
         attackRotation.transform.localEulerAngles = new Vector3(attackRotation.transform.localEulerAngles.x, attackRotation.transform.localEulerAngles.y, newRotationModifierZ);
         // Odd combo steps sweep start→end and even steps sweep end→start, so alternate swings go
         // back and forth.

@@ -28,13 +28,13 @@ public class Hero_DashDetector : MonoBehaviour
     }
 
     //moves detector while dashing
-    public void Move(Vector3 direction_)
+    public void Move(Vector3 direction)
     {
         Vector3 newPos;
-        if (direction_.magnitude > hero.dash.deadZone)
+        if (direction.magnitude > hero.dash.deadZone)
         {
             // E.g. range 8.9 and direction (1,0,0) give hero + (8.9, offsetY, 0).
-            newPos = hero.transform.position + hero.dash.range * direction_.normalized + offset;
+            newPos = hero.transform.position + hero.dash.range * direction.normalized + offset;
         }
         else
         {

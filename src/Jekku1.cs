@@ -14,7 +14,7 @@ public class Jekku1 : MonoBehaviour {
     [SerializeField]
     public float minDistance = 70f;
 
-    void sStart () {
+    void ScatterSprites () {
         Transform cameraTransform = GameObject.FindGameObjectWithTag("MainCamera").transform;
 
         foreach (Sprite sprite in turhatKuvat)
@@ -95,7 +95,7 @@ public class Jekku1 : MonoBehaviour {
     {
         if (Input.GetKeyDown(KeyCode.J))
         {
-            sStart();
+            ScatterSprites();
         }
     }
 }

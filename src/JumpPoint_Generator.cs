@@ -87,7 +87,7 @@ public class JumpPoint_Generator : MonoBehaviour
 
         foreach (JumpLink link in JLinkList)
         {
-            Transform pos = link.startPoint.transform;
+            Transform startPoint = link.startPoint.transform;
 
             // Probes at whole-unit steps along the start point's forward, from _minJumpLinkOffset
             // to _maxJumpLinkOffset inclusive, and every hit within 10 units below adds its own
@@ -95,8 +95,8 @@ public class JumpPoint_Generator : MonoBehaviour
             for (int x = minRay; x <= maxRay; x++)
             {
                 RaycastHit hit;
-                Vector3 Pos = pos.transform.position + pos.transform.forward * (float)x;
-                bool isHit = Physics.Raycast(Pos, -pos.up, out hit, 10);
+                Vector3 rayOrigin = startPoint.position + startPoint.forward * x;
+                bool isHit = Physics.Raycast(rayOrigin, -startPoint.up, out hit, 10);
                 if (isHit)
                 {
                     GeneratePoint(hit.point, false, link);
@@ -152,11 +152,10 @@ public class JumpPoint_Generator : MonoBehaviour
         }
 
         Vector3 mid = transform.position + new Vector3(0, transform.localScale.y * .5f, 0);
-        Vector3 newPos = (ball.transform.position - mid).normalized;
 
         // Facing away from the platform's mid-height makes forward point outward, the direction
         // generateEndLink probes in.
-        ball.transform.forward = newPos;
+        ball.transform.forward = (ball.transform.position - mid).normalized;
 
         if (isStartLink)
         {

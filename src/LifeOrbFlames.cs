@@ -17,7 +17,7 @@ public class LifeOrbFlames : MonoBehaviour
 
 		// The target is picked on the first frame with none set; turning starts the frame after.
 		if (target == null) {
-			if (transform.root.GetComponent<HealthIndicator> ().Isboss) {
+			if (transform.root.GetComponent<HealthIndicator> ().isBoss) {
 				target = Singleton<GameManager>.Instance.bossCameraTransform;
 			} else {
 				target = Singleton<GameManager>.Instance._heroCamera.transform;

@@ -14,10 +14,10 @@ public class TextureOffset : MonoBehaviour {
 				mat = rend.material;
 				// The integer overload returns 0 or 1, so scrolling starts after zero or one
 				// second.
-				Invoke ("i", Random.Range(0,2));
+				Invoke ("StartUpdate", Random.Range(0,2));
 			}
 
-			void i(){
+			void StartUpdate(){
 				startUpdating=true;
 			}
 	

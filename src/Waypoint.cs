@@ -48,12 +48,12 @@ public class Waypoint : MonoBehaviour {
     {
         platform = GetComponent<Platform>();
         // Throws if no Hero is in the scene, because the result is used right away.
-        Vector3 buildingPosition = FindObjectOfType<Hero>().transform.position;
+        Vector3 heroPosition = FindObjectOfType<Hero>().transform.position;
         if (!inAir)
         {
             // Only points above the Hero are checked; with nothing within 2 units below, the point
             // is marked as in air.
-            if (transform.position.y > buildingPosition.y)
+            if (transform.position.y > heroPosition.y)
             {
                 RaycastHit hit;
                 bool isHit = Physics.Raycast(transform.position, Vector3.down, out hit, 2.0f);
