@@ -227,7 +227,6 @@ public class BossManager : Singleton<BossManager> {
             return minVibration;
         }
 
-        float strength = Mathf.Lerp(minVibration, maxVibration, percentage);
-        return (ushort)strength;
+        return (ushort)Mathf.Lerp(minVibration, maxVibration, percentage);
     }
 }

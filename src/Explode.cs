@@ -20,10 +20,8 @@ public class Explode : MonoBehaviour
         explosionPower = power;
         explosionRadius = radius;
 
-        Vector3 explosionPos = position;
-        
         // All objects in specific range
-        Collider[] colliders = Physics.OverlapSphere(explosionPos, explosionRadius);
+        Collider[] colliders = Physics.OverlapSphere(position, explosionRadius);
         foreach (Collider hit in colliders)
         {
             // Get the rigid body of the objects in range and apply force/explosion to them
@@ -31,7 +29,7 @@ public class Explode : MonoBehaviour
 
             // A body with several colliders inside the sphere is pushed once for each collider.
             if (rb != null)
-                rb.AddExplosionForce(explosionPower, explosionPos, explosionRadius);
+                rb.AddExplosionForce(explosionPower, position, explosionRadius);
         }
         
         // The sound plays at this object's position, not at the blast position.

@@ -376,9 +376,7 @@ public class HeroAI : AI {
         RaycastHit hit;        
         // Catches broken ground under the hero within 5 units even when the waypoint's own
         // platform is intact.
-        bool result = Physics.Raycast(_hero.transform.position, -_hero.transform.up, out hit, 5.0f);
-
-        if (result) {
+        if (Physics.Raycast(_hero.transform.position, -_hero.transform.up, out hit, 5.0f)) {
             Platform plat = hit.transform.GetComponent<Platform>();
             if (plat != null && plat._isBroken) {
                 isFalling = true;

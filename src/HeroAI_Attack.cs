@@ -168,8 +168,7 @@ public class HeroAI_Attack : AI {
                     Vector3 dist = new Vector3(5.0f, 0.0f, 5.0f);
                     Vector3 topRight = attackPos + dist, bottomLeft = attackPos - dist;
                     if (AABB(heroPos, topRight, bottomLeft)) {
-                        bool result = isNormalAttackDone();
-                        if (result) {
+                        if (isNormalAttackDone()) {
                             hasAttack = true;
                         } else if (_hero.IsOnSomethingNoBoss(AI.heroAi.distToGround)) {
                             hasAttack = true;
@@ -255,8 +254,7 @@ public class HeroAI_Attack : AI {
 
     public void AttackUpdate() {
         if (!hasTarget) {
-            bool result = isNewPointFound();
-            if (result) {
+            if (isNewPointFound()) {
                 hasTarget = true;
             }
         } else {

@@ -138,7 +138,7 @@ public class Hero_Attack : Ability
                 return attackInstance;
             }
         }
-        GameObject newInstance = (GameObject)Object.Instantiate(attackInstancePrefab, hero.transform.position, hero.transform.rotation);
+        GameObject newInstance = Object.Instantiate(attackInstancePrefab, hero.transform.position, hero.transform.rotation);
         newInstance.transform.SetParent(hero.transform);
         newInstance.SetActive(true);
         return newInstance.GetComponent<Hero_AttackInstance>();

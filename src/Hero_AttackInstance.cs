@@ -46,10 +46,10 @@ public class Hero_AttackInstance : MonoBehaviour
 
         // Fixed child paths. 0/0/1 holds the damage trigger, and 0/0/0/0 and 0/0/0/1 hold the
         // normal and charged trails. Reordering these children breaks the lookups.
-        base.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Hero_AttackInstanceTrigger>().SetParentAttackInstance(this);
+        transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Hero_AttackInstanceTrigger>().SetParentAttackInstance(this);
 
-        normalTrail = base.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).gameObject;
-        chargedTrail = base.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject;
+        normalTrail = transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).gameObject;
+        chargedTrail = transform.GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject;
 
         // A zero scale means it has not been set yet. The first instance computes it as pivot
         // scale times width, height and reach, e.g. pivot (1,1,1) with width 2, height 0.5, reach

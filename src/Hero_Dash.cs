@@ -102,8 +102,7 @@ public class Hero_Dash : Ability
         {
             // t runs from 1 down to 0, moving the body from the start toward the end. With
             // duration 0.06 and 0.03 left, it is halfway.
-            Vector3 lerpedPos = Vector3.Lerp(endHeroPosition, startingHeroPosition, Mathf.Clamp(modelLerpingTime / duration, 0, 1));
-            heroBody.position = lerpedPos;
+            heroBody.position = Vector3.Lerp(endHeroPosition, startingHeroPosition, Mathf.Clamp(modelLerpingTime / duration, 0, 1));
         }
 
         if (firstTime)
@@ -143,8 +142,7 @@ public class Hero_Dash : Ability
                 // away, the factor is 0.5 and the hero lands 2.225 units out, at its own height.
                 // With no tagged hit the hero blinks in place.
                 Vector3 position = Vector3.Lerp(hero.transform.position, point.point, (hero.transform.position - point.point).magnitude / range);
-                Vector3 newTeleportPosition = new Vector3(position.x, hero.transform.position.y, position.z);
-                return newTeleportPosition;
+                return new Vector3(position.x, hero.transform.position.y, position.z);
             }
         }
         return hero.transform.position;

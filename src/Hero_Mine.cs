@@ -17,7 +17,7 @@ public class Hero_Mine : Ability
             Hero hero = Singleton<GameManager>.Instance.hero;
             Vector3 feet = hero.transform.TransformPoint(hero.capsuleCollider.center) + Vector3.down * hero.capsuleCollider.height * hero.transform.lossyScale.y / 2;
 
-            GameObject mine = (GameObject)Object.Instantiate(minePrefab, feet, Quaternion.identity);
+            GameObject mine = Object.Instantiate(minePrefab, feet, Quaternion.identity);
             mine.SetActive(true);
             Singleton<EffectPoolManager>.Instance.heroEffects.mineSpawn.PlayEffect(feet);
 

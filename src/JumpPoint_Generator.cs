@@ -96,8 +96,7 @@ public class JumpPoint_Generator : MonoBehaviour
             {
                 RaycastHit hit;
                 Vector3 rayOrigin = startPoint.position + startPoint.forward * x;
-                bool isHit = Physics.Raycast(rayOrigin, -startPoint.up, out hit, 10);
-                if (isHit)
+                if (Physics.Raycast(rayOrigin, -startPoint.up, out hit, 10))
                 {
                     GeneratePoint(hit.point, false, link);
                 }

@@ -13,10 +13,9 @@ public class LifeBar : MonoBehaviour
     void Start()
     {
         // Each child, in sibling order, is one segment and needs a Renderer.
-        int termCount = transform.childCount;
-        childCount = termCount;
-        lifeBars = new Renderer[termCount];
-        for (int i = 0; i < termCount; i++)
+        childCount = transform.childCount;
+        lifeBars = new Renderer[childCount];
+        for (int i = 0; i < childCount; i++)
         {
             lifeBars[i] = transform.GetChild(i).GetComponent<Renderer>();
         }

@@ -26,7 +26,6 @@ public class LifeOrbTrails : MonoBehaviour
 		transform.Rotate (Vector3.right * rotationSpeedX);
 		transform.Rotate (Vector3.forward * rotationSpeedZ);
 		Vector3 PositionOfObject = orb.transform.position;
-		float Speed = Time.deltaTime * movementSpeed;
 		// The trail snaps to the orb each frame, at a random height from y up to y + 1.
 		transform.position = new Vector3 (PositionOfObject.x, Random.Range (PositionOfObject.y, PositionOfObject.y + 1), PositionOfObject.z);
 	}

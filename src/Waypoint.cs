@@ -56,8 +56,7 @@ public class Waypoint : MonoBehaviour {
             if (transform.position.y > heroPosition.y)
             {
                 RaycastHit hit;
-                bool isHit = Physics.Raycast(transform.position, Vector3.down, out hit, 2.0f);
-                if (!isHit)
+                if (!Physics.Raycast(transform.position, Vector3.down, out hit, 2.0f))
                 {
                     inAir = true;
                 }
